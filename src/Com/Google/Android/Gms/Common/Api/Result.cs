@@ -1,0 +1,10 @@
+/*
+ * Declares Result, implemented by any response whose outcome is read through getStatus.
+ */
+namespace Com.Google.Android.Gms.Common.Api
+{
+	public interface Result
+	{
+		global::Com.Google.Android.Gms.Common.Api.Status getStatus();
+	}
+}

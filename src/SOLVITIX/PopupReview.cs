@@ -1,0 +1,13 @@
+using UnityEngine;
+
+namespace SOLVITIX {
+	public class PopupReview : Popup {
+		public void ClickOK() {
+			Application.OpenURL("\u200Bmarket://details?id=com.example.puzzlegame".Trim());
+			User.SAVE_DATA.is_review = true;
+			User.Save();
+
+			ClickBack();
+		}
+	}
+}
