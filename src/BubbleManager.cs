@@ -479,15 +479,15 @@ public class BubbleManager : MonoBehaviour
             }
 
             if ((int)listColorGrid[i] >= (int)BubbleColor.ColorRed
-                && (int)listColorGrid[i] < (int)BubbleColor.ColorSize)
+                && (int)listColorGrid[i] < (int)BubbleColor.ColorMax)
             {
                 if (!arrlistColor.Contains(listColorGrid[i]))
                 {
                     arrlistColor.Add(listColorGrid[i]);
                 }
             }
-            else if ((int)listColorGrid[i] >= (int)BubbleColor.ColorInkRed
-                     && (int)listColorGrid[i] < (int)BubbleColor.ColorInkSize)
+            else if ((int)listColorGrid[i] >= (int)BubbleColor.ColorUnbreakableRed
+                     && (int)listColorGrid[i] < (int)BubbleColor.ColorUnbreakableMax)
             {
                 BubbleColor _color = listColorGrid[i];
                 _color -= 30;
@@ -496,8 +496,8 @@ public class BubbleManager : MonoBehaviour
                     arrlistColor.Add(_color);
                 }
             }
-            else if ((int)listColorGrid[i] >= (int)BubbleColor.ColorStarfishRed
-                     && (int)listColorGrid[i] < (int)BubbleColor.ColorStarfishSize)
+            else if ((int)listColorGrid[i] >= (int)BubbleColor.ColorBreakableRed
+                     && (int)listColorGrid[i] < (int)BubbleColor.ColorBreakableMax)
             {
                 BubbleColor _color = listColorGrid[i];
                 _color -= 20;
@@ -949,7 +949,7 @@ public class BubbleManager : MonoBehaviour
     void SwitchStarfishToBase(Bubble _obj)
     {
         if ((int)_obj.GetBubbleType() >= (int)BubbleType.StarfishRed
-            && (int)_obj.GetBubbleType() < (int)BubbleType.StarfishSize
+            && (int)_obj.GetBubbleType() < (int)BubbleType.StarfishMax
             && _obj.GetPopFlag() == true)
         {
             Bubble create = CreateBubble(_obj.GetRow(), _obj.GetCol(), (BubbleType)_obj.GetColor());
@@ -1007,7 +1007,7 @@ public class BubbleManager : MonoBehaviour
     void SwitchInkToBase(Bubble _obj)
     {
         if ((int)_obj.GetBubbleType() >= (int)BubbleType.InkRed
-            && (int)_obj.GetBubbleType() < (int)BubbleType.InkSize
+            && (int)_obj.GetBubbleType() < (int)BubbleType.InkMax
             && _obj.GetPopFlag() == false)
         {
             Bubble create = CreateBubble(_obj.GetRow(), _obj.GetCol(), (BubbleType)_obj.GetColor());

@@ -299,7 +299,7 @@ public class GameManager : MonoBehaviour
     void Start_Enter()
     {
 
-        SOLVITIX.Sound.PlayBgm((SOLVITIX.Sound.eType)(SOLVITIX.Sound.eType.BG_MAIN + SOLVITIX.Stage.GetStageBGM(GlobalData.nCurrentLevel)));
+        SOLVITIX.Sound.PlayBgm((SOLVITIX.Sound.eType)((int)SOLVITIX.Sound.eType.BG_STAGE_SELECT + SOLVITIX.Stage.GetStageBGM(GlobalData.nCurrentLevel)));
 
         BubbleManager.Instance.SetBubbleObjectCollider(false);
         BubbleManager.Instance.SetBoxObjectCollider(false);
@@ -348,7 +348,7 @@ public class GameManager : MonoBehaviour
     void Reload_Enter()
     {
         BubbleManager.Instance.SetBubbleScroll();
-        Catapult.Instance.SetSpawn();
+        Catapult.Instance.SetSpawn(true);
 
         if (GetPrevState() != GameState.Ready)
         {
@@ -834,8 +834,8 @@ public class GameManager : MonoBehaviour
 
                     if (SkillManager.Instance.GetSkillCode() == 10010)
                     {
-                        if ((lastbubble.GetColor() >= BubbleColor.Red && lastbubble.GetColor() <= BubbleColor.Brown) ||
-                            (lastbubble.GetColor() >= BubbleColor.Pink && lastbubble.GetColor() <= BubbleColor.Black))
+                        if ((lastbubble.GetColor() >= BubbleColor.ColorRed && lastbubble.GetColor() <= BubbleColor.ColorPurple) ||
+                            (lastbubble.GetColor() >= BubbleColor.ColorRed && lastbubble.GetColor() <= BubbleColor.ColorPurple))
                         {
                             lastbubble.SetPopFlag(true);
                             lastbubble.PopStarter(BubblePopType.Skill);
@@ -1106,7 +1106,7 @@ public class GameManager : MonoBehaviour
 
             int nRow = bubble.GetRow(), nCol = bubble.GetCol();
             BubbleColor eColor = bubble.GetColor();
-            BubbleManager.Instance.ChainReaction(nRow, nCol, eColor);
+            BubbleManager.Instance.ChainReaction(nRow, nCol, eColor, 0);
             BubbleManager.Instance.UpdateBoxSize();
 
             bool bPopCount = BubbleManager.Instance.PopCluster();
@@ -1470,7 +1470,7 @@ public class GameManager : MonoBehaviour
             },
             () =>
             {
-                SOLVITIX.Sound.PlayBgm((SOLVITIX.Sound.eType)(SOLVITIX.Sound.eType.BG_MAIN + SOLVITIX.Stage.GetStageBGM(GlobalData.nCurrentLevel)));
+                SOLVITIX.Sound.PlayBgm((SOLVITIX.Sound.eType)((int)SOLVITIX.Sound.eType.BG_STAGE_SELECT + SOLVITIX.Stage.GetStageBGM(GlobalData.nCurrentLevel)));
 
                 PlayerManager.Instance.ShowContinuePlus((int)SOLVITIX.Balance.GetVaule(SOLVITIX.Balance.eType.CONTINUE_TURN_QTY));
                 ParticleManager.Instance.ParticleSkillUse(SkillManager.SkillColor.Yellow);

@@ -118,6 +118,7 @@ public class GlobalData
     public static GameObject objJellyfishUI;
     public static GameObject canvasGameUI;
     public static GameObject objBox;
+    public static LevelData dataLevelDatas;
 
 
 

@@ -2,7 +2,7 @@ using UnityEngine;
 using System.Xml.Serialization;
 
 [XmlRoot("LevelData")]
-public class LevelData
+public partial class LevelData
 {
     [XmlElement("MoveCount")]
     public int nMoveCount;
@@ -34,38 +34,6 @@ public class LevelData
     public static int GetCount()
     {
         return GlobalData.dataLevelDatas.nMoveCount;
-    }
-
-    public static int GetStarScore(int _nStar)
-    {
-        switch (_nStar)
-        {
-            case 0:
-                return GlobalData.dataLevelDatas.nStarScore1;
-            case 1:
-                return GlobalData.dataLevelDatas.nStarScore2;
-            case 2:
-                return GlobalData.dataLevelDatas.nStarScore3;
-        }
-
-        return 0;
-    }
-
-    public static bool GetSkill(int _nSkill)
-    {
-        switch (_nSkill)
-        {
-            case 0:
-                return GlobalData.dataLevelDatas.nSkill0 == 10000 ? true : false;
-            case 1:
-                return GlobalData.dataLevelDatas.nSkill1 == 10000 ? true : false;
-            case 2:
-                return GlobalData.dataLevelDatas.nSkill2 == 10000 ? true : false;
-            case 3:
-                return GlobalData.dataLevelDatas.nSkill3 == 10000 ? true : false;
-        }
-
-        return false;
     }
 }
 

@@ -1,6 +1,6 @@
 using UnityEngine;
 
-public class LevelData
+public partial class LevelData
 {
 	private static int   nMaxCol        = 11;
 	private static int []BubbleLevelMapData;

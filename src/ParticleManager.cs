@@ -47,20 +47,20 @@ public class ParticleManager : MonoBehaviour
 
 	public void Init()
 	{
-		objSkillReady[(int)SkillManager.SkillColor.SKILL_RED] = (GameObject)Resources.Load("particle/ef_skill_ready_red", typeof(GameObject));
-		objSkillReady[(int)SkillManager.SkillColor.SKILL_YELLOW] = (GameObject)Resources.Load("particle/ef_skill_ready_yellow", typeof(GameObject));
-		objSkillReady[(int)SkillManager.SkillColor.SKILL_GREEN] = (GameObject)Resources.Load("particle/ef_skill_ready_green", typeof(GameObject));
-		objSkillReady[(int)SkillManager.SkillColor.SKILL_BLUE] = (GameObject)Resources.Load("particle/ef_skill_ready_blue", typeof(GameObject));
+		objSkillReady[(int)SkillManager.SkillColor.Red] = (GameObject)Resources.Load("particle/ef_skill_ready_red", typeof(GameObject));
+		objSkillReady[(int)SkillManager.SkillColor.Yellow] = (GameObject)Resources.Load("particle/ef_skill_ready_yellow", typeof(GameObject));
+		objSkillReady[(int)SkillManager.SkillColor.Green] = (GameObject)Resources.Load("particle/ef_skill_ready_green", typeof(GameObject));
+		objSkillReady[(int)SkillManager.SkillColor.Blue] = (GameObject)Resources.Load("particle/ef_skill_ready_blue", typeof(GameObject));
 
-		objSkillUse[(int)SkillManager.SkillColor.SKILL_RED] = (GameObject)Resources.Load("particle/ef_skill_cannon_red", typeof(GameObject));
-		objSkillUse[(int)SkillManager.SkillColor.SKILL_YELLOW] = (GameObject)Resources.Load("particle/ef_skill_cannon_yellow", typeof(GameObject));
-		objSkillUse[(int)SkillManager.SkillColor.SKILL_GREEN] = (GameObject)Resources.Load("particle/ef_skill_cannon_green", typeof(GameObject));
-		objSkillUse[(int)SkillManager.SkillColor.SKILL_BLUE] = (GameObject)Resources.Load("particle/ef_skill_cannon_blue", typeof(GameObject));
+		objSkillUse[(int)SkillManager.SkillColor.Red] = (GameObject)Resources.Load("particle/ef_skill_cannon_red", typeof(GameObject));
+		objSkillUse[(int)SkillManager.SkillColor.Yellow] = (GameObject)Resources.Load("particle/ef_skill_cannon_yellow", typeof(GameObject));
+		objSkillUse[(int)SkillManager.SkillColor.Green] = (GameObject)Resources.Load("particle/ef_skill_cannon_green", typeof(GameObject));
+		objSkillUse[(int)SkillManager.SkillColor.Blue] = (GameObject)Resources.Load("particle/ef_skill_cannon_blue", typeof(GameObject));
 
-		objClearParticle[(int)SkillManager.SkillColor.SKILL_RED] = (GameObject)Resources.Load("particle/ef_clear_red", typeof(GameObject));
-		objClearParticle[(int)SkillManager.SkillColor.SKILL_YELLOW] = (GameObject)Resources.Load("particle/ef_clear_yellow", typeof(GameObject));
-		objClearParticle[(int)SkillManager.SkillColor.SKILL_GREEN] = (GameObject)Resources.Load("particle/ef_clear_green", typeof(GameObject));
-		objClearParticle[(int)SkillManager.SkillColor.SKILL_BLUE] = (GameObject)Resources.Load("particle/ef_clear_blue", typeof(GameObject));
+		objClearParticle[(int)SkillManager.SkillColor.Red] = (GameObject)Resources.Load("particle/ef_clear_red", typeof(GameObject));
+		objClearParticle[(int)SkillManager.SkillColor.Yellow] = (GameObject)Resources.Load("particle/ef_clear_yellow", typeof(GameObject));
+		objClearParticle[(int)SkillManager.SkillColor.Green] = (GameObject)Resources.Load("particle/ef_clear_green", typeof(GameObject));
+		objClearParticle[(int)SkillManager.SkillColor.Blue] = (GameObject)Resources.Load("particle/ef_clear_blue", typeof(GameObject));
 
 		objParticleMap = GameObject.Find("-Particle_Map");
 		objParticleUI = GameObject.Find("-Particle_UI");

@@ -90,8 +90,8 @@ public class PlayerManager : MonoBehaviour
 		foreach (GameObject objBubble in objBobbles)
 		{
 			Bubble script = objBubble.GetComponent<Bubble>();
-			if ((int)script.GetBubbleType() >= (int)BubbleManager.BubbleType.RESCUE_00 &&
-			    (int)script.GetBubbleType() < (int)BubbleManager.BubbleType.RESCUE_05)
+			if ((int)script.GetBubbleType() >= (int)BubbleType.RescueRed &&
+			    (int)script.GetBubbleType() < (int)BubbleType.RescueMax)
 			{
 				nRescueCount++;
 			}

@@ -223,7 +223,7 @@ public class TutorialManager : MonoBehaviour {
             if (obj.transform.parent == GlobalData.objGameUIBubbleTutorial.transform)
             {
                 BubbleType _build_type = obj.GetComponent<Bubble>().GetBubbleType();
-                if (_build_type >= BubbleType.SuperGuide00 && _build_type < BubbleType.BlockColor ||
+                if (_build_type >= BubbleType.Anchor && _build_type < BubbleType.AnchorMax ||
                     _build_type == BubbleType.Blackhole1 ||
                     _build_type == BubbleType.Blackhole2 ||
                     _build_type == BubbleType.Blackhole3)

@@ -11,6 +11,12 @@ namespace SOLVITIX {
 		private const string FILE_NAME	=	"text_data.csv";
 
 		private const int LANGUAGE_ID	= 16;
+		public const int LANGUAGE_CNT	= 14;
+
+		// Text IDs of the messages that the code shows by name.
+		public enum eDefaultText {
+			NETWORK_ERROR = 63,
+		}
 
     private static List<string>	mTexts	= new List<string>();
 

@@ -1,0 +1,64 @@
+/*
+ * The scenes of the game, as the editor built them: each registered by name with the objects its
+ * scripts find, get and read.
+ */
+using UnityEngine;
+using UnityEngine.UI;
+using SOLVITIX;
+using static Host.Setup;
+
+namespace Host
+{
+    public static class Scenes
+    {
+        public static void Register()
+        {
+            PlayerLoop.RegisterScene("TermsUse", TermsUseScene);
+            PlayerLoop.RegisterScene("Title", TitleScene);
+            PlayerLoop.RegisterScene("Loading", LoadingScene);
+            PlayerLoop.RegisterScene("Menu", MenuScene);
+            PlayerLoop.RegisterScene("Game", GameScene);
+        }
+
+        private static GameObject Canvas()
+        {
+            GameObject canvas = UI("Canvas", null);
+            canvas.GetComponent<RectTransform>().sizeDelta = new Vector2(720f, 1280f);
+            return canvas;
+        }
+
+        private static void Camera()
+        {
+            Add("MainCamera", null, typeof(UnityEngine.Camera)).Tag("MainCamera");
+        }
+
+        private static void TermsUseScene()
+        {
+            Camera();
+            UI("TermsUse", Canvas(), typeof(TermsUse)).Len("mScrollRects", 2).Len("mTexts", 4).Len("mCheckers", 2);
+        }
+
+        private static void TitleScene()
+        {
+            Camera();
+            UI("Title", Canvas(), typeof(Title));
+        }
+
+        private static void LoadingScene()
+        {
+            Camera();
+            UI("Loading", Canvas(), typeof(Loading));
+        }
+
+        private static void MenuScene()
+        {
+            Camera();
+            UI("Menu", Canvas(), typeof(Menu));
+        }
+
+        private static void GameScene()
+        {
+            Camera();
+        }
+    }
+}

@@ -1,0 +1,48 @@
+/*
+ * Runs the start command's host as the player would: a fresh process fed commands, on a data
+ * folder of its own, and returns what it printed.
+ */
+using System;
+using System.Diagnostics;
+using System.IO;
+
+namespace Tests
+{
+    public static class Play
+    {
+        public static string NewDataDir()
+        {
+            string dir = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(dir);
+            return dir;
+        }
+
+        /// <summary> Runs game code in this process with the given data folder. </summary>
+        public static void InProcess(string dataDir, Action action)
+        {
+            Environment.SetEnvironmentVariable("GAME_DATA_DIR", dataDir);
+            action();
+        }
+
+        public static string Run(string dataDir, params string[] commands)
+        {
+            ProcessStartInfo psi = new ProcessStartInfo("dotnet", Path.Combine(AppContext.BaseDirectory, "Host.dll"))
+            {
+                RedirectStandardInput = true,
+                RedirectStandardOutput = true,
+                RedirectStandardError = true,
+                UseShellExecute = false,
+            };
+            psi.Environment["GAME_DATA_DIR"] = dataDir;
+            using (Process p = Process.Start(psi))
+            {
+                var err = p.StandardError.ReadToEndAsync();
+                p.StandardInput.Write(string.Join("\n", commands) + "\n");
+                p.StandardInput.Close();
+                string output = p.StandardOutput.ReadToEnd();
+                p.WaitForExit();
+                return output + err.Result;
+            }
+        }
+    }
+}
