@@ -8,10 +8,12 @@ using static Host.Setup;
 
 namespace Host
 {
-    public static class Prefabs
+    public static partial class Prefabs
     {
         public static void Register()
         {
+            MenuPrefabs();
+            GamePrefabs();
         }
     }
 }

@@ -9,7 +9,7 @@ using static Host.Setup;
 
 namespace Host
 {
-    public static class Scenes
+    public static partial class Scenes
     {
         public static void Register()
         {
@@ -20,14 +20,14 @@ namespace Host
             PlayerLoop.RegisterScene("Game", GameScene);
         }
 
-        private static GameObject Canvas()
+        internal static GameObject Canvas()
         {
             GameObject canvas = UI("Canvas", null);
             canvas.GetComponent<RectTransform>().sizeDelta = new Vector2(720f, 1280f);
             return canvas;
         }
 
-        private static void Camera()
+        internal static void Camera()
         {
             Add("MainCamera", null, typeof(UnityEngine.Camera)).Tag("MainCamera");
         }
@@ -48,17 +48,6 @@ namespace Host
         {
             Camera();
             UI("Loading", Canvas(), typeof(Loading));
-        }
-
-        private static void MenuScene()
-        {
-            Camera();
-            UI("Menu", Canvas(), typeof(Menu));
-        }
-
-        private static void GameScene()
-        {
-            Camera();
         }
     }
 }
