@@ -44,8 +44,13 @@ namespace SOLVITIX {
 			return list;
 		}
 
+		// Drops the line break and the one pair of quotes around a quoted field.
 		private static string GetField(string _src) {
-			return _src.Trim(TRIM_CHARS).Replace("\\n", "\n").Replace("\"\"", "\"");
+			string szField			= _src.Trim('\r', '\n');
+			if(szField.Length >= 2 && szField[0] == '\"' && szField[szField.Length - 1] == '\"') {
+				szField				= szField.Substring(1, szField.Length - 2);
+			}
+			return szField.Replace("\\n", "\n").Replace("\"\"", "\"");
 		}
 
 		private static object ToValue(string _value, Type _type) {
