@@ -1,6 +1,5 @@
 // Stand-in for Unity's math types: vectors, quaternions, Mathf, colours, rectangles and Random.
 using System;
-using System.Globalization;
 
 namespace UnityEngine
 {
@@ -64,11 +63,6 @@ namespace UnityEngine
             return other is Vector2 v && x.Equals(v.x) && y.Equals(v.y);
         }
         public override int GetHashCode() { return HashCode.Combine(x, y); }
-
-        public override string ToString()
-        {
-            return string.Format(CultureInfo.InvariantCulture, "({0:F2}, {1:F2})", x, y);
-        }
     }
 
     public struct Vector3
@@ -177,11 +171,6 @@ namespace UnityEngine
             return other is Vector3 v && x.Equals(v.x) && y.Equals(v.y) && z.Equals(v.z);
         }
         public override int GetHashCode() { return HashCode.Combine(x, y, z); }
-
-        public override string ToString()
-        {
-            return string.Format(CultureInfo.InvariantCulture, "({0:F2}, {1:F2}, {2:F2})", x, y, z);
-        }
     }
 
     public struct Quaternion
@@ -258,13 +247,6 @@ namespace UnityEngine
             return f >= 360f ? 0f : f;
         }
 
-        public static Quaternion Inverse(Quaternion q)
-        {
-            float n = q.x * q.x + q.y * q.y + q.z * q.z + q.w * q.w;
-            if (n == 0f) return q;
-            return new Quaternion(-q.x / n, -q.y / n, -q.z / n, q.w / n);
-        }
-
         public static Quaternion operator *(Quaternion a, Quaternion b)
         {
             return new Quaternion(
@@ -279,11 +261,6 @@ namespace UnityEngine
             Vector3 u = new Vector3(q.x, q.y, q.z);
             Vector3 t = Vector3.Cross(u, v) * 2f;
             return v + t * q.w + Vector3.Cross(u, t);
-        }
-
-        public override string ToString()
-        {
-            return string.Format(CultureInfo.InvariantCulture, "({0:F5}, {1:F5}, {2:F5}, {3:F5})", x, y, z, w);
         }
     }
 
@@ -334,11 +311,6 @@ namespace UnityEngine
 
         public static Color white { get { return new Color(1f, 1f, 1f, 1f); } }
         public static Color gray { get { return new Color(0.5f, 0.5f, 0.5f, 1f); } }
-
-        public override string ToString()
-        {
-            return string.Format(CultureInfo.InvariantCulture, "RGBA({0:F3}, {1:F3}, {2:F3}, {3:F3})", r, g, b, a);
-        }
     }
 
     public struct Rect
@@ -359,13 +331,8 @@ namespace UnityEngine
 
     public static class Random
     {
-        static System.Random source = new System.Random();
-
-        // Starts the sequence again from the given seed, so a run can be repeated.
-        public static void InitState(int seed)
-        {
-            source = new System.Random(seed);
-        }
+        // A fixed seed, so that a run of the same commands plays the same game.
+        static System.Random source = new System.Random(1);
 
         // min inclusive, max exclusive; min when the range is empty.
         public static int Range(int minInclusive, int maxExclusive)
