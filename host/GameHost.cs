@@ -123,7 +123,9 @@ namespace Host
             if (go.tag != "Untagged") sb.Append(" #").Append(go.tag);
             string comps = string.Join(",", go.GetComponents<Component>().Where(c => !(c is Transform)).Select(c => c.GetType().Name));
             if (comps.Length > 0) sb.Append(" [").Append(comps).Append(']');
-            Text text = go.GetComponent<Text>();
+            Text text = go.GetComponents<Text>().FirstOrDefault();
+            Image image = go.GetComponents<Image>().FirstOrDefault();
+            if (image != null && image.sprite != null) sb.Append(" <").Append(image.sprite.name).Append('>');
             if (text != null && !string.IsNullOrEmpty(text.text))
             {
                 string s = text.text.Replace("\n", "\\n");

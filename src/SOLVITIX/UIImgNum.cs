@@ -67,7 +67,7 @@ namespace SOLVITIX {
 			float _xply = _width + _xoffset;
 
 			for(int i = 0; i < _len; ++i) {
-				int _num_ = _num[i].GetHashCode() - 48;
+				int _num_ = _num[i] - '0';
 
 				_go = mImgs[i].rectTransform;
 				_go.gameObject.SetActive(true);
