@@ -46,6 +46,7 @@ namespace Tests
                 User.Save();
                 Item.SetCnt(Item.eItem.ITEM2, 3);
                 Item.Save();
+                Stage.SAVE_DATA.save_score = new int[500];
                 Stage.SetScore(2, 900);
                 Stage.SetScore(2, 500);
                 Stage.Save();

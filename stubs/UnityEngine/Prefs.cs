@@ -102,9 +102,12 @@ namespace UnityEngine
     // classes as objects; arrays and List<T> as arrays; enums as numbers. Properties, static,
     // readonly and [NonSerialized] fields are left out. A null string is written as "", a null array
     // as [] and a null nested object as one with default fields. Reading fills only the fields the
-    // text names; the rest keep the values the type starts with.
+    // text names; the rest keep the values the type starts with, but an array or list left null is
+    // made empty, as the engine never leaves one null.
     public static class JsonUtility
     {
+        static readonly JsonElement EmptyArray = JsonDocument.Parse("[]").RootElement;
+
         public static string ToJson(object obj)
         {
             if (obj == null) return string.Empty;
@@ -224,6 +227,8 @@ namespace UnityEngine
             {
                 if (e.TryGetProperty(f.Name, out JsonElement v))
                     f.SetValue(target, ReadValue(v, f.FieldType, f.GetValue(target)));
+                else if (f.GetValue(target) == null && ElementType(f.FieldType) != null)
+                    f.SetValue(target, ReadValue(EmptyArray, f.FieldType, null));
             }
             return target;
         }

@@ -24,10 +24,14 @@ namespace GoogleMobileAds.Api
 
     public class AdSize
     {
-        public static readonly AdSize Banner = new AdSize();
-        public static readonly AdSize MediumRectangle = new AdSize();
+        public static readonly AdSize Banner = new AdSize("Banner");
+        public static readonly AdSize MediumRectangle = new AdSize("MediumRectangle");
 
-        private AdSize() { }
+        private readonly string mName;
+
+        private AdSize(string name) { mName = name; }
+
+        public override string ToString() { return mName; }
     }
 
     public enum AdPosition
