@@ -115,6 +115,9 @@ namespace UnityEngine
             go.mArrayLengths[field] = length;
         }
 
+        /// <summary> Keeps a serialized field of this object's components empty, as the editor left it. </summary>
+        public static void Empty(GameObject go, string field) { Length(go, field, -1); }
+
         internal static IEnumerable<FieldInfo> Fields(Type type)
         {
             for (Type t = type; t != null && t.Assembly != typeof(Object).Assembly; t = t.BaseType)
@@ -136,6 +139,8 @@ namespace UnityEngine
             foreach (FieldInfo f in Fields(c.GetType()))
             {
                 if (f.GetValue(c) != null) continue;
+                int kept;
+                if (c.gameObject.mArrayLengths != null && c.gameObject.mArrayLengths.TryGetValue(f.Name, out kept) && kept < 0) continue;
                 Type ft = f.FieldType;
                 if (ft == typeof(string)) f.SetValue(c, string.Empty);
                 else if (ft.IsArray)
