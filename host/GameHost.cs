@@ -3,6 +3,7 @@
  * scene, runs frames and passes the player's commands on (see README for the command list).
  */
 using System;
+using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.Linq;
@@ -118,8 +119,30 @@ namespace Host
 
         private static void Show(StringBuilder sb, Transform t, int depth)
         {
+            sb.Append(' ', depth * 2).Append(Line(t)).AppendLine();
+            List<Transform> children = t.Cast<Transform>().Where(c => c.gameObject.activeSelf).ToList();
+            for (int i = 0; i < children.Count; ++i)
+            {
+                // A run of plain, alike siblings (grid cells, guide dots) is shown as its first one and a count.
+                int n = 1;
+                string plain = children[i].childCount == 0 ? Plain(children[i]) : null;
+                while (plain != null && i + n < children.Count && children[i + n].childCount == 0 && Plain(children[i + n]) == plain) n++;
+                if (n < 3)
+                {
+                    Show(sb, children[i], depth + 1);
+                    continue;
+                }
+                sb.Append(' ', depth * 2 + 2).Append(Line(children[i])).Append(" and ").Append(n - 1).AppendLine(" more alike");
+                i += n - 1;
+            }
+        }
+
+        /// <summary> Name, tag, components, sprite, text and world position of one object. </summary>
+        private static string Line(Transform t)
+        {
+            StringBuilder sb = new StringBuilder();
             GameObject go = t.gameObject;
-            sb.Append(' ', depth * 2).Append(go.name);
+            sb.Append(go.name);
             if (go.tag != "Untagged") sb.Append(" #").Append(go.tag);
             string comps = string.Join(",", go.GetComponents<Component>().Where(c => !(c is Transform)).Select(c => c.GetType().Name));
             if (comps.Length > 0) sb.Append(" [").Append(comps).Append(']');
@@ -132,11 +155,17 @@ namespace Host
                 sb.Append(" \"").Append(s.Length > 60 ? s.Substring(0, 60) + "..." : s).Append('"');
             }
             Vector3 p = t.position;
-            sb.Append(string.Format(CultureInfo.InvariantCulture, " ({0:0.##}, {1:0.##})", p.x, p.y)).AppendLine();
-            foreach (Transform c in t)
-            {
-                if (c.gameObject.activeSelf) Show(sb, c, depth + 1);
-            }
+            sb.Append(string.Format(CultureInfo.InvariantCulture, " ({0:0.##}, {1:0.##})", p.x, p.y));
+            return sb.ToString();
+        }
+
+        /// <summary> What alike siblings share: name less its number, tag and components; null for one with art or text. </summary>
+        private static string Plain(Transform t)
+        {
+            Image image = t.GetComponents<Image>().FirstOrDefault();
+            Text text = t.GetComponents<Text>().FirstOrDefault();
+            if ((image != null && image.sprite != null) || (text != null && !string.IsNullOrEmpty(text.text))) return null;
+            return t.name.TrimEnd("0123456789".ToCharArray()) + "#" + t.gameObject.tag + string.Join(",", t.GetComponents<Component>().Select(c => c.GetType().Name));
         }
     }
 }

@@ -14,6 +14,7 @@ namespace Host
         {
             MenuPrefabs();
             GamePrefabs();
+            SpecialPrefabs();
         }
     }
 }
