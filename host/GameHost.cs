@@ -159,12 +159,12 @@ namespace Host
             return sb.ToString();
         }
 
-        /// <summary> What alike siblings share: name less its number, tag and components; null for one with art or text. </summary>
+        /// <summary> What alike siblings share: name less its number, tag and components; null for one with art shown or text. </summary>
         private static string Plain(Transform t)
         {
             Image image = t.GetComponents<Image>().FirstOrDefault();
             Text text = t.GetComponents<Text>().FirstOrDefault();
-            if ((image != null && image.sprite != null) || (text != null && !string.IsNullOrEmpty(text.text))) return null;
+            if ((image != null && image.enabled && image.sprite != null) || (text != null && !string.IsNullOrEmpty(text.text))) return null;
             return t.name.TrimEnd("0123456789".ToCharArray()) + "#" + t.gameObject.tag + string.Join(",", t.GetComponents<Component>().Select(c => c.GetType().Name));
         }
     }

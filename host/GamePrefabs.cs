@@ -1,8 +1,10 @@
 /*
  * The prefabs the game scene loads: one bubble per level code (Prefabs/Bubble/BubbleNNN) with the
  * bubble class that code implies, the clear-shoot bubbles, the grid cell (Box), the guide dot
- * (LinePointer), the skill marks shown on a loaded bubble and the tutorial's text box. A bubble's
- * sprite is blank and named after what it shows (bubble_red, bubble_rescue_blue, bubble_stone...).
+ * (LinePointer), the skill marks shown on a loaded bubble, the effects whose parts the game finds
+ * by name, the baby shark, the jellyfish, the shell box's touch button and the tutorial's text box
+ * and touch mark. A bubble's sprite is blank and named after what it shows (bubble_red,
+ * bubble_rescue_blue, bubble_stone...).
  */
 using System;
 using System.Collections.Generic;
@@ -16,6 +18,9 @@ namespace Host
     public static partial class Prefabs
     {
         private static readonly string[] sColors = { "red", "yellow", "green", "blue", "purple" };
+
+        /// <summary> The button the player taps to open the shell box's gift; the shell box makes one when it opens. </summary>
+        internal const string ShellBoxTouch = "Prefabs/Ingame/clam_touch";
 
         private static void GamePrefabs()
         {
@@ -66,6 +71,31 @@ namespace Host
                 string name = "SkillBubble1" + Convert.ToString(code, 2).PadLeft(4, '0');
                 Resources.RegisterPrefab("Prefabs/SkillBubble/" + name, () => UI(name, null, typeof(Image)));
             }
+            // The effects whose parts the game finds by name: the score and combo numbers, the move
+            // count's plus and minus, hurry-up, the bought item's mark and the shell box's gift.
+            Effect("ef_combo_string_new2", e => Parts(UI("ef_combo_string_new", e, typeof(Animator)), "ef_combo_string02", "ef_combo_string01"));
+            Effect("ef_combo_string2", e => Parts(UI("ef_combo_string", e, typeof(Animator)), "ef_combo_string02", "ef_combo_string01", "ef_combo_string00"));
+            Effect("ef_combo_text", e => Parts(e, "combo_text"), typeof(Animator));
+            Effect("ef_combo_bigtext", e => Parts(e, "string_big00", "string_big01", "string_big02"), typeof(Animator));
+            Effect("ef_plusminus2", e => Parts(UI("ef_plusminus", e, typeof(Animator)), "base", "number00", "number01", "number02"));
+            Effect("ef_hurryup", e => UI("ef_hurry", e, typeof(Animator)));
+            Effect("ef_plus_item", e => UI("ef_combo_text", e, typeof(Animator)));
+            Effect("clam_result", e => UI("clam_result02", UI("clam_open", e), typeof(Image)), typeof(Animator));
+            Effect("ef_shellbox_bonus", e => UI("Text_Score3", UI("Text_WhaleScore", e), typeof(Text)), typeof(Animator));
+
+            // A rescued baby shark swims about the map; a jellyfish drifts across and gives moves when a shot touches it.
+            Resources.RegisterPrefab("Prefabs/character/cha_baby", () => UI("cha_baby", null, typeof(Image), typeof(Animator), typeof(SharkBaby)));
+            Resources.RegisterPrefab("Prefabs/character/jellyfish", () =>
+            {
+                GameObject jelly = UI("jellyfish", null, typeof(CircleCollider2D), typeof(Jellyfish)).Tag("JellyFish");
+                CircleCollider2D circle = jelly.GetComponent<CircleCollider2D>();
+                circle.radius = 50f;
+                circle.isTrigger = true;
+                return jelly;
+            });
+
+            Resources.RegisterPrefab(ShellBoxTouch, () => UI("TouchButton", null, typeof(Image), typeof(Button)));
+            Resources.RegisterPrefab("Prefabs/Ingame/tutorial_touch", () => UI("tutorial_touch", null, typeof(Image), typeof(TutorialArrow)));
             Resources.RegisterPrefab("Prefabs/Ingame/object_tutorial", () =>
             {
                 GameObject box = UI("object_tutorial", null, typeof(Image));
@@ -73,6 +103,22 @@ namespace Host
                 UI("tutorial_arrow", box, typeof(Image));
                 return box;
             });
+        }
+
+        private static void Effect(string name, Action<GameObject> parts, params Type[] components)
+        {
+            Resources.RegisterPrefab("Prefabs/Ingame/" + name, () =>
+            {
+                GameObject effect = UI(name, null, components);
+                parts(effect);
+                return effect;
+            });
+        }
+
+        /// <summary> Image children of the effect, one a name. </summary>
+        private static void Parts(GameObject parent, params string[] names)
+        {
+            foreach (string name in names) UI(name, parent, typeof(Image));
         }
 
         private static void Bubble<T>(int code, BubbleColor color, string art, Action<GameObject> parts = null) where T : Bubble

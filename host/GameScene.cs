@@ -66,6 +66,10 @@ namespace Host
             CatapultArea(map);
             GameObject character = UI("-Character", map, typeof(Animator), typeof(CharacterManager)).At(150f, CATAPULT_Y - 10f);
             character.Set("animCharacter", character.GetComponent<Animator>());
+            // The shark's parts fade out when the stage-clear popup opens.
+            GameObject shark = UI("cha_shark", character);
+            UI("body", shark, typeof(Image));
+            UI("fin", shark, typeof(Image));
         }
 
         /// <summary> The catapult: the loaded bubble's place, the two extra places, the swap curve's bends, the guide dots and the cannon. </summary>
@@ -128,7 +132,7 @@ namespace Host
                 .Set("imgShellBoxCover", UI("Cover", shell, typeof(Image)).GetComponent<Image>())
                 .Set("objShellBoxEffectParent", effects.transform)
                 .Set("objShellBoxEffect", UI("ShellBoxEffect", shell, typeof(Animator)).Off())
-                .Set("objTouchButtonPrefab", UI("TouchButton", shell, typeof(Image), typeof(Button)).Off());
+                .Set("objTouchButtonPrefab", Resources.Load<GameObject>(Prefabs.ShellBoxTouch));
 
             foreach (string layer in new[] { "-ComboEffectUI", "-ScoreEffectUI", "-SkillEffectUI", "-TutorialBoxUI", "-Particle_UI" })
             {

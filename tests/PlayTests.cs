@@ -1,0 +1,218 @@
+/*
+ * Playing a level with the mouse: aim, shoot and snap, pop and drop, clear with the bonus and the
+ * shell box gift, run out of moves and continue, pause. Test levels 10028 (two rescues: a red group
+ * with two blues hanging from it, and a blue group) and 10029 (two moves) keep each run short.
+ */
+using System;
+using System.IO;
+using Host;
+using SOLVITIX;
+using UnityEngine;
+using Xunit;
+
+namespace Tests
+{
+    public class PlayTests
+    {
+        /// <summary> Loads test level N in the game scene, lets it reach Ready and plays it; leaves as the game's own exits do. </summary>
+        private static void InGame(int level, Action<GameHost> play, int shellBoxCount = 0)
+        {
+            Play.InProcess(Play.NewDataDir(), () =>
+            {
+                PlayerPrefs.SetInt("TestMode", 1);
+                PlayerPrefs.SetInt("OpenLevel", level);
+                PlayerPrefs.SetInt("ShellBoxCount", shellBoxCount);
+                Scenes.Register();
+                Prefabs.Register();
+                PlayerLoop.RegisterScene("Blank", () => { });
+                try
+                {
+                    PlayerLoop.LoadNow("Game");
+                    GameHost host = new GameHost(TextWriter.Null);
+                    host.Wait(5);
+                    Assert.Equal(GameManager.GameState.Ready, GameManager.GetGameState());
+                    // No jellyfish: one crossing a shot would add moves.
+                    GlobalData.nJellyfishProbability = -1;
+                    play(host);
+                }
+                finally
+                {
+                    GameManager.ChangeState(GameManager.GameState.SheetDownLoad);
+                    PlayerLoop.LoadNow("Blank");
+                }
+            });
+        }
+
+        private static void Shoot(GameHost host, int x, int y, float wait = 3f)
+        {
+            host.Run("press " + x + " " + y);
+            host.Run("release " + x + " " + y);
+            host.Wait(wait);
+        }
+
+        private static Bubble At(int row, int col)
+        {
+            return BubbleManager.listBoxGrid[row * BubbleManager.nMaxCol + col].GetBubbleLink();
+        }
+
+        [Fact]
+        public void AShotPopsTheGroupItJoinsAndWhatHungFromItDrops()
+        {
+            InGame(28, host =>
+            {
+                Shoot(host, 360, 900, 4f);
+                string grid = host.Show("-Bubble");
+                Assert.Equal(3, grid.Split("#Bubble").Length - 1);
+                Assert.Contains("<bubble_rescue_blue> (2.88, 4.42)", grid);
+                Assert.True(At(0, 4) == null && At(1, 3) == null && At(2, 3) == null);
+                string top = host.Show("-TopUI");
+                // Four pops at 10 and two drops at 20; one rescue left.
+                Assert.Contains("Text_Score [Text] \"80\"", top);
+                Assert.Contains("Text_Rescue [Text] \"x01\"", top);
+                string catapult = host.Show("-Catapult");
+                Assert.Contains("Text_Count [Text] \"05\"", catapult);
+                Assert.Matches("CatapultBubblePosition .*\\n\\s+CatapultBubble .*<bubble_blue>", catapult);
+                Assert.True(PlayerManager.Instance.GetHurryUp());
+            });
+        }
+
+        [Fact]
+        public void FreeingEveryRescueFiresTheMovesLeftThenGivesTheShellBoxAndTheStageClear()
+        {
+            InGame(28, host =>
+            {
+                Shoot(host, 360, 900, 4f);
+                Shoot(host, 648, 1082, 10f);
+                Assert.Contains("TouchButton(Clone)", host.Show("ShellBox"));
+                host.Run("call -Manager ButtonShellBox");
+                int gold = User.GOLD;
+                host.Wait(5);
+                string ui = host.Show("-GameUI_UI");
+                Assert.Matches("clam_result02 \\[Image\\] <spr", ui);
+                Assert.Equal(0, PlayerPrefs.GetInt("ShellBoxCount"));
+                // 150 from the shots and 50 for each of the four moves left.
+                Assert.Contains("Text_Score [Text] \"350\"", ui);
+                Assert.Contains("PopupStageClear(Clone)", ui);
+                Assert.Contains("mTextGold [Text] \"x20\"", ui);
+                Assert.Equal(350, Stage.GetScore(28));
+                Assert.Equal(gold + 20, User.GOLD);
+
+                host.Run("call PopupStageClear(Clone) ClickNext");
+                Assert.Equal(29, PlayerPrefs.GetInt("OpenLevel"));
+            }, 99);
+        }
+
+        [Fact]
+        public void OutOfMovesOffersAContinueForGoldThenTheResult()
+        {
+            InGame(29, host =>
+            {
+                int gold = User.GOLD;
+                Shoot(host, 60, 560);
+                Shoot(host, 360, 900, 4f);
+                Assert.Equal(GameManager.GameState.GameOver, GameManager.GetGameState());
+                string offer = host.Show("PopupContinue(Clone)");
+                Assert.Contains("mTextAddCnt [Text] \"x5\"", offer);
+                Assert.Contains("mTextCost [Text] \"100\"", offer);
+
+                host.Run("call PopupContinue(Clone) ClickContinue");
+                host.Wait(2);
+                Assert.Equal(gold - 100, User.GOLD);
+                Assert.Equal(GameManager.GameState.Ready, GameManager.GetGameState());
+                Assert.Contains("Text_Count [Text] \"05\"", host.Show("Img_Count"));
+
+                for (int i = 0; i < 5; ++i) Shoot(host, 360, 900);
+                host.Wait(2);
+                Assert.Equal(GameManager.GameState.GameOver, GameManager.GetGameState());
+                Assert.Contains("mTextCost [Text] \"150\"", host.Show("PopupContinue(Clone)"));
+                host.Run("back");
+                host.Wait(3);
+                string result = host.Show("PopupGameOver(Clone)");
+                Assert.Contains("mFailStars0 (0, 0) and 2 more alike", result);
+                host.Run("call PopupGameOver(Clone) ClickMenu");
+                host.Wait(3);
+                Assert.Equal("Menu", PlayerLoop.ActiveScene);
+            });
+        }
+
+        [Fact]
+        public void PauseOpensFromTheButtonTheBackKeyAndTheBackgroundAndExitsToTheMenu()
+        {
+            string dir = Play.NewDataDir();
+            string output = Play.Run(dir, "call TermsUse ClickButton 0", "call TermsUse ClickButton 1", "wait 8",
+                "call -Manager ButtonPause", "show PopupPause(Clone)", "call PopupPause(Clone) ClickBGM", "call PopupPause(Clone) ClickResume", "show PopupPause(Clone)",
+                "back", "show PopupPause(Clone)", "back", "pause", "resume", "show PopupPause(Clone)", "call PopupPause(Clone) ClickExit", "wait 3", "show");
+            string[] shows = output.Split("scene ");
+            Assert.Contains("PopupPause(Clone) [PopupPause]", shows[1]);
+            Assert.Contains("no active object", shows[2]);
+            Assert.Contains("PopupPause(Clone) [PopupPause]", shows[3]);
+            Assert.Contains("PopupPause(Clone) [PopupPause]", shows[4]);
+            Assert.StartsWith("Menu", shows[5]);
+            // The music switch is saved with the player's data.
+            Assert.Contains("\\\"is_bgm\\\":false", File.ReadAllText(Path.Combine(dir, "PlayerPrefs.json")));
+        }
+
+        [Fact]
+        public void GuideBouncesOffTheWallAPointTooLowOrTooCloseDoesNotShootAndAShotSnapsToTheNearestFreeCell()
+        {
+            InGame(29, host =>
+            {
+                host.Run("press 60 560");
+                host.Wait(0.1f);
+                var line = Catapult.Instance.GetListLinePosition();
+                Assert.Equal(3, line.Count);
+                Assert.Equal(-3.2f, line[1].x, 3);
+                Assert.True(line[2].x > line[1].x && line[2].y > line[1].y);
+                host.Run("move 100 230");
+                host.Run("release 100 230");
+                host.Run("tap 365 215");
+                host.Wait(1);
+                Assert.Equal(2, PlayerManager.Instance.GetShowCount());
+
+                // Straight up to the ceiling, then a touch right of that bubble's foot.
+                Bubble first = Catapult.Instance.GetCatapultBubble();
+                Shoot(host, 360, 900);
+                Assert.Same(first, At(0, 5));
+                Assert.Equal(4.98f, first.transform.position.y, 3);
+                Bubble second = Catapult.Instance.GetCatapultBubble();
+                Shoot(host, 380, 900);
+                Assert.Same(second, At(1, 5));
+                Assert.Equal("Bubble", second.tag);
+            });
+        }
+
+        [Fact]
+        public void ThreeOfAColourPopTwoDoNotAndWhatNoLongerHangsFromTheTopIsUnanchored()
+        {
+            InGame(28, host =>
+            {
+                BubbleManager manager = BubbleManager.Instance;
+                manager.ResetChecked();
+                manager.ChainReaction(1, 3, BubbleColor.ColorBlue, 0);
+                Assert.False(manager.PopCluster());
+                Assert.False(At(1, 3).GetPopFlag());
+
+                manager.ResetChecked();
+                manager.ChainReaction(0, 4, BubbleColor.ColorRed, 0);
+                Assert.True(manager.PopCluster());
+                Assert.True(At(0, 4).GetPopFlag() && At(0, 5).GetPopFlag() && At(0, 6).GetPopFlag());
+                Assert.False(At(0, 9).GetPopFlag());
+
+                // The red group leaves the grid: the blues below it hang from nothing.
+                manager.CheckAnchorsStarter();
+                Assert.False(BubbleManager.listAnchoredGrid[1 * 11 + 3] || BubbleManager.listAnchoredGrid[2 * 11 + 3]);
+                Assert.True(BubbleManager.listAnchoredGrid[1 * 11 + 9]);
+            });
+        }
+
+        [Fact]
+        public void StarsComeFromTheStagesStarScores()
+        {
+            Assert.Equal(0, Stage.GetStarByScore(1, 0));
+            Assert.Equal(0, Stage.GetStarByScore(1, 999));
+            Assert.Equal(1, Stage.GetStarByScore(1, 1000));
+            Assert.Equal(2, Stage.GetStarByScore(1, 2999));
+            Assert.Equal(3, Stage.GetStarByScore(1, 3000));
+        }
+    }
+}
