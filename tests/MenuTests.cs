@@ -48,6 +48,17 @@ namespace Tests
         }
 
         [Fact]
+        public void EveryFewReturnsToTheMenuShowAnInterstitial()
+        {
+            string dir = ReturningPlayer();
+            string[] round = { "call Menu ClickStage 4", "wait 8", "call -Manager ButtonPause", "call PopupPause(Clone) ClickExit", "wait 3", "show Menu" };
+            string output = string.Join("scene ", AtMenu(dir, round.Concat(round).Concat(round).ToArray()));
+            int ad = output.IndexOf("[Ad] Vungle");
+            Assert.Equal(1, Regex.Matches(output, "\\[Ad\\] ").Count);
+            Assert.Equal(2, Regex.Matches(output.Substring(0, ad), "scene Menu").Count);
+        }
+
+        [Fact]
         public void StageSelectListsOpenAndLockedStagesAndOpensAStageThroughLoading()
         {
             string dir = ReturningPlayer();

@@ -24,24 +24,26 @@ namespace Tests
             action();
         }
 
+        /// <summary> What the host printed for the commands, its log lines in place among them. </summary>
         public static string Run(string dataDir, params string[] commands)
         {
-            ProcessStartInfo psi = new ProcessStartInfo("dotnet", Path.Combine(AppContext.BaseDirectory, "Host.dll"))
+            ProcessStartInfo psi = new ProcessStartInfo("sh")
             {
                 RedirectStandardInput = true,
                 RedirectStandardOutput = true,
-                RedirectStandardError = true,
                 UseShellExecute = false,
             };
+            psi.ArgumentList.Add("-c");
+            psi.ArgumentList.Add("exec dotnet \"$0\" 2>&1");
+            psi.ArgumentList.Add(Path.Combine(AppContext.BaseDirectory, "Host.dll"));
             psi.Environment["GAME_DATA_DIR"] = dataDir;
             using (Process p = Process.Start(psi))
             {
-                var err = p.StandardError.ReadToEndAsync();
                 p.StandardInput.Write(string.Join("\n", commands) + "\n");
                 p.StandardInput.Close();
                 string output = p.StandardOutput.ReadToEnd();
                 p.WaitForExit();
-                return output + err.Result;
+                return output;
             }
         }
     }

@@ -75,6 +75,7 @@ namespace AdColony
         {
             if (ad == null || ad.mShown) return;
             ad.mShown = true;
+            UnityEngine.Debug.Log("[Ad] AdColony " + ad.ZoneId + " shown");
             if (OnRewardGranted != null) OnRewardGranted(ad.ZoneId, true, "reward", 1);
             if (OnClosed != null) OnClosed(ad);
         }

@@ -36,6 +36,7 @@ public static class AppLovin
     {
         if (!sInterstitialLoaded) return;
         sInterstitialLoaded = false;
+        Debug.Log("[Ad] AppLovin interstitial shown");
         Send("DISPLAYEDINTER");
         Send("HIDDENINTER");
     }
@@ -56,6 +57,7 @@ public static class AppLovin
     {
         if (!sRewardedLoaded) return;
         sRewardedLoaded = false;
+        Debug.Log("[Ad] AppLovin rewarded video shown");
         Send("DISPLAYEDREWARDED");
         Send("HIDDENREWARDED");
     }

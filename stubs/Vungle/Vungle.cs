@@ -39,6 +39,7 @@ public static class Vungle
     public static void playAd(string placementId)
     {
         if (placementId == null || !sLoaded.Remove(placementId)) return;
+        UnityEngine.Debug.Log("[Ad] Vungle " + placementId + " shown");
         if (onAdFinishedEvent != null) onAdFinishedEvent(placementId, new AdFinishedEventArgs { IsCompletedView = true });
     }
 }

@@ -42,6 +42,7 @@ namespace GoogleMobileAds.Api
         {
             if (!IsLoaded()) return;
             mLoaded = false;
+            UnityEngine.Debug.Log("[Ad] AdMob interstitial shown");
             if (OnAdOpening != null) OnAdOpening(this, EventArgs.Empty);
             if (OnAdClosed != null) OnAdClosed(this, EventArgs.Empty);
         }
