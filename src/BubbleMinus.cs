@@ -49,7 +49,7 @@ public class BubbleMinus : Bubble
 		Destroy(myCollider);
 		SkillManager.Instance.IncreaseSkillGage(eBubbleType);
 
-		if (_PopType == BubblePopType.ObjectPop)
+		if (_PopType == BubblePopType.Pop)
 		{
 			PlayerManager.Instance.AddPlusMinusCount(-3);
 		}

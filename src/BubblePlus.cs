@@ -48,7 +48,7 @@ public class BubblePlus : Bubble
 		Destroy(myCollider);
 		SkillManager.Instance.IncreaseSkillGage(eBubbleType);
 
-		if (_PopType == BubblePopType.ObjectPop)
+		if (_PopType == BubblePopType.Pop)
 		{
 			PlayerManager.Instance.AddPlusMinusCount(3);
 		}

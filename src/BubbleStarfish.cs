@@ -36,7 +36,6 @@ public class BubbleStarfish : Bubble
 			{
 				objStarfish.DropStar();
 			}
-			return;
 		}
 		base.tag = "PopBubble";
 		int num = nRow * BubbleManager.nMaxCol + nCol;

@@ -83,6 +83,7 @@ namespace UnityEngine
         internal string MethodName;
         internal bool mDone;
         private object mWait;
+        private Coroutine mWaiter;
         private float mWakeAt;
 
         internal Coroutine(MonoBehaviour owner, IEnumerator routine)
@@ -124,7 +125,13 @@ namespace UnityEngine
                 if (!more)
                 {
                     mStack.Pop();
-                    if (mStack.Count == 0) { Stop(); return; }
+                    if (mStack.Count == 0)
+                    {
+                        Stop();
+                        // A coroutine that waits for this one goes on in the same frame.
+                        if (mWaiter != null) mWaiter.Resume(false);
+                        return;
+                    }
                     continue;
                 }
                 object y = top.Current;
@@ -140,6 +147,7 @@ namespace UnityEngine
                     continue;
                 }
                 if (y is Coroutine && ((Coroutine)y).mDone) continue;
+                if (y is Coroutine) ((Coroutine)y).mWaiter = this;
                 if (y is AsyncOperation && ((AsyncOperation)y).isDone) continue;
                 if (y is WaitForSeconds) mWakeAt = Time.time + ((WaitForSeconds)y).mSeconds;
                 mWait = y ?? this;
