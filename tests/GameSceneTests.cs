@@ -35,34 +35,16 @@ namespace Tests
         [Fact]
         public void TestModeLoadsTheTestLevelThroughTheScene()
         {
-            Play.InProcess(Play.NewDataDir(), () =>
+            Play.InGame(23, host =>
             {
-                PlayerPrefs.SetInt("TestMode", 1);
-                PlayerPrefs.SetInt("OpenLevel", 23);
-                Scenes.Register();
-                Prefabs.Register();
-                PlayerLoop.RegisterScene("Blank", () => { });
-                try
-                {
-                    PlayerLoop.LoadNow("Game");
-                    GameHost host = new GameHost(TextWriter.Null);
-                    host.Wait(5);
-                    Assert.Equal(GameManager.GameState.Ready, GameManager.GetGameState());
-                    Assert.Equal(38, GameObject.FindGameObjectsWithTag("Bubble").Length);
-                    Assert.Equal(5, Object.FindObjectsOfType<BubbleInk>().Length);
-                    Assert.NotNull(Catapult.Instance.GetCatapultBubble());
-                    Assert.NotNull(Catapult.Instance.GetCatapultExtraBubble());
-                    string show = host.Show(null);
-                    Assert.Contains("Text_Count [Text] \"20\"", show);
-                    Assert.Contains("Text_Stage [Text] \"23\"", show);
-                    Assert.DoesNotContain("object_tutorial", show);
-                }
-                finally
-                {
-                    // Leaves as the game's own exits do: back to the first state, then another scene.
-                    GameManager.ChangeState(GameManager.GameState.SheetDownLoad);
-                    PlayerLoop.LoadNow("Blank");
-                }
+                Assert.Equal(38, GameObject.FindGameObjectsWithTag("Bubble").Length);
+                Assert.Equal(5, Object.FindObjectsOfType<BubbleInk>().Length);
+                Assert.NotNull(Catapult.Instance.GetCatapultBubble());
+                Assert.NotNull(Catapult.Instance.GetCatapultExtraBubble());
+                string show = host.Show(null);
+                Assert.Contains("Text_Count [Text] \"20\"", show);
+                Assert.Contains("Text_Stage [Text] \"23\"", show);
+                Assert.DoesNotContain("object_tutorial", show);
             });
         }
 

@@ -5,6 +5,9 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using Host;
+using UnityEngine;
+using Xunit;
 
 namespace Tests
 {
@@ -45,6 +48,41 @@ namespace Tests
                 p.WaitForExit();
                 return output;
             }
+        }
+
+        /// <summary> Loads test level N through test mode, lets it reach Ready and plays it; leaves as the game's own exits do. </summary>
+        public static void InGame(int level, Action<GameHost> play, int shellBoxCount = 0)
+        {
+            InProcess(NewDataDir(), () =>
+            {
+                PlayerPrefs.SetInt("TestMode", 1);
+                PlayerPrefs.SetInt("OpenLevel", level);
+                PlayerPrefs.SetInt("ShellBoxCount", shellBoxCount);
+                Scenes.Register();
+                Prefabs.Register();
+                PlayerLoop.RegisterScene("Blank", () => { });
+                try
+                {
+                    PlayerLoop.LoadNow("Game");
+                    GameHost host = new GameHost(TextWriter.Null);
+                    host.Wait(5);
+                    Assert.Equal(GameManager.GameState.Ready, GameManager.GetGameState());
+                    // No jellyfish comes by itself: one crossing a shot would add moves.
+                    GlobalData.nJellyfishProbability = -1;
+                    play(host);
+                }
+                finally
+                {
+                    GameManager.ChangeState(GameManager.GameState.SheetDownLoad);
+                    PlayerLoop.LoadNow("Blank");
+                }
+            });
+        }
+
+        /// <summary> The bubble in a grid cell. </summary>
+        public static Bubble At(int row, int col)
+        {
+            return BubbleManager.listBoxGrid[row * BubbleManager.nMaxCol + col].GetBubbleLink();
         }
     }
 }

@@ -14,35 +14,6 @@ namespace Tests
 {
     public class PlayTests
     {
-        /// <summary> Loads test level N in the game scene, lets it reach Ready and plays it; leaves as the game's own exits do. </summary>
-        private static void InGame(int level, Action<GameHost> play, int shellBoxCount = 0)
-        {
-            Play.InProcess(Play.NewDataDir(), () =>
-            {
-                PlayerPrefs.SetInt("TestMode", 1);
-                PlayerPrefs.SetInt("OpenLevel", level);
-                PlayerPrefs.SetInt("ShellBoxCount", shellBoxCount);
-                Scenes.Register();
-                Prefabs.Register();
-                PlayerLoop.RegisterScene("Blank", () => { });
-                try
-                {
-                    PlayerLoop.LoadNow("Game");
-                    GameHost host = new GameHost(TextWriter.Null);
-                    host.Wait(5);
-                    Assert.Equal(GameManager.GameState.Ready, GameManager.GetGameState());
-                    // No jellyfish: one crossing a shot would add moves.
-                    GlobalData.nJellyfishProbability = -1;
-                    play(host);
-                }
-                finally
-                {
-                    GameManager.ChangeState(GameManager.GameState.SheetDownLoad);
-                    PlayerLoop.LoadNow("Blank");
-                }
-            });
-        }
-
         private static void Shoot(GameHost host, int x, int y, float wait = 3f)
         {
             host.Run("press " + x + " " + y);
@@ -50,21 +21,16 @@ namespace Tests
             host.Wait(wait);
         }
 
-        private static Bubble At(int row, int col)
-        {
-            return BubbleManager.listBoxGrid[row * BubbleManager.nMaxCol + col].GetBubbleLink();
-        }
-
         [Fact]
         public void AShotPopsTheGroupItJoinsAndWhatHungFromItDrops()
         {
-            InGame(28, host =>
+            Play.InGame(28, host =>
             {
                 Shoot(host, 360, 900, 4f);
                 string grid = host.Show("-Bubble");
                 Assert.Equal(3, grid.Split("#Bubble").Length - 1);
                 Assert.Contains("<bubble_rescue_blue> (2.88, 4.42)", grid);
-                Assert.True(At(0, 4) == null && At(1, 3) == null && At(2, 3) == null);
+                Assert.True(Play.At(0, 4) == null && Play.At(1, 3) == null && Play.At(2, 3) == null);
                 string top = host.Show("-TopUI");
                 // Four pops at 10 and two drops at 20; one rescue left.
                 Assert.Contains("Text_Score [Text] \"80\"", top);
@@ -79,7 +45,7 @@ namespace Tests
         [Fact]
         public void FreeingEveryRescueFiresTheMovesLeftThenGivesTheShellBoxAndTheStageClear()
         {
-            InGame(28, host =>
+            Play.InGame(28, host =>
             {
                 Shoot(host, 360, 900, 4f);
                 Shoot(host, 648, 1082, 10f);
@@ -105,7 +71,7 @@ namespace Tests
         [Fact]
         public void OutOfMovesOffersAContinueForGoldThenTheResult()
         {
-            InGame(29, host =>
+            Play.InGame(29, host =>
             {
                 int gold = User.GOLD;
                 Shoot(host, 60, 560);
@@ -155,7 +121,7 @@ namespace Tests
         [Fact]
         public void GuideBouncesOffTheWallAPointTooLowOrTooCloseDoesNotShootAndAShotSnapsToTheNearestFreeCell()
         {
-            InGame(29, host =>
+            Play.InGame(29, host =>
             {
                 host.Run("press 60 560");
                 host.Wait(0.1f);
@@ -172,11 +138,11 @@ namespace Tests
                 // Straight up to the ceiling, then a touch right of that bubble's foot.
                 Bubble first = Catapult.Instance.GetCatapultBubble();
                 Shoot(host, 360, 900);
-                Assert.Same(first, At(0, 5));
+                Assert.Same(first, Play.At(0, 5));
                 Assert.Equal(4.98f, first.transform.position.y, 3);
                 Bubble second = Catapult.Instance.GetCatapultBubble();
                 Shoot(host, 380, 900);
-                Assert.Same(second, At(1, 5));
+                Assert.Same(second, Play.At(1, 5));
                 Assert.Equal("Bubble", second.tag);
             });
         }
@@ -184,19 +150,19 @@ namespace Tests
         [Fact]
         public void ThreeOfAColourPopTwoDoNotAndWhatNoLongerHangsFromTheTopIsUnanchored()
         {
-            InGame(28, host =>
+            Play.InGame(28, host =>
             {
                 BubbleManager manager = BubbleManager.Instance;
                 manager.ResetChecked();
                 manager.ChainReaction(1, 3, BubbleColor.ColorBlue, 0);
                 Assert.False(manager.PopCluster());
-                Assert.False(At(1, 3).GetPopFlag());
+                Assert.False(Play.At(1, 3).GetPopFlag());
 
                 manager.ResetChecked();
                 manager.ChainReaction(0, 4, BubbleColor.ColorRed, 0);
                 Assert.True(manager.PopCluster());
-                Assert.True(At(0, 4).GetPopFlag() && At(0, 5).GetPopFlag() && At(0, 6).GetPopFlag());
-                Assert.False(At(0, 9).GetPopFlag());
+                Assert.True(Play.At(0, 4).GetPopFlag() && Play.At(0, 5).GetPopFlag() && Play.At(0, 6).GetPopFlag());
+                Assert.False(Play.At(0, 9).GetPopFlag());
 
                 // The red group leaves the grid: the blues below it hang from nothing.
                 manager.CheckAnchorsStarter();

@@ -59,37 +59,6 @@ namespace Tests
             return Regex.Matches(show, Regex.Escape(what)).Count;
         }
 
-        /// <summary> Loads test level N through test mode, lets it reach Ready and plays it; leaves as the game's own exits do. </summary>
-        private static void InGame(int level, Action<GameHost> play)
-        {
-            Play.InProcess(Play.NewDataDir(), () =>
-            {
-                PlayerPrefs.SetInt("TestMode", 1);
-                PlayerPrefs.SetInt("OpenLevel", level);
-                Scenes.Register();
-                Prefabs.Register();
-                PlayerLoop.RegisterScene("Blank", () => { });
-                try
-                {
-                    PlayerLoop.LoadNow("Game");
-                    GameHost host = new GameHost(TextWriter.Null);
-                    host.Wait(5);
-                    Assert.Equal(GameManager.GameState.Ready, GameManager.GetGameState());
-                    play(host);
-                }
-                finally
-                {
-                    GameManager.ChangeState(GameManager.GameState.SheetDownLoad);
-                    PlayerLoop.LoadNow("Blank");
-                }
-            });
-        }
-
-        private static Bubble At(int row, int col)
-        {
-            return BubbleManager.listBoxGrid[row * BubbleManager.nMaxCol + col].GetBubbleLink();
-        }
-
         [Fact]
         public void SwapTurnsTheLoadedBubblesRoundAllThreeWithTheExtraBubble()
         {
@@ -282,12 +251,12 @@ namespace Tests
         [Fact]
         public void APlainAnchorTakesAnyShotAndLetsItsIslandFall()
         {
-            InGame(21, host =>
+            Play.InGame(21, host =>
             {
                 Assert.Equal(3, PlayerManager.Instance.GetRescueCount());
                 foreach (string c in Shot(328, 746)) host.Run(c);
                 Assert.Equal(GameManager.GameState.Ready, GameManager.GetGameState());
-                Assert.True(At(5, 4) == null && At(6, 5) == null && At(7, 4) == null);
+                Assert.True(Play.At(5, 4) == null && Play.At(6, 5) == null && Play.At(7, 4) == null);
                 Assert.Equal(2, PlayerManager.Instance.GetRescueCount());
             });
         }
@@ -295,7 +264,7 @@ namespace Tests
         [Fact]
         public void AShotThroughAJellyfishAddsMoves()
         {
-            InGame(21, host =>
+            Play.InGame(21, host =>
             {
                 Jellyfish jelly = UnityEngine.Object.Instantiate(Resources.Load<GameObject>("Prefabs/character/jellyfish"), GlobalData.objJellyfishUI.transform).GetComponent<Jellyfish>();
                 jelly.InitJellyfish(false);
@@ -310,14 +279,14 @@ namespace Tests
         public void SkillsBreakPlainAndGrayBubblesNeverStoneEachInItsShape()
         {
             Func<int> flagged = () => GameObject.FindGameObjectsWithTag("Bubble").Count(g => g.GetComponent<Bubble>().GetPopFlag());
-            InGame(14, host =>
+            Play.InGame(14, host =>
             {
                 // The puffer bursts on the bubble it lands by and those around it: here gray ones.
                 SkillProcess.StartSkillProcess(11000, 3, 4);
-                Assert.True(At(3, 4).GetPopFlag() && At(3, 5).GetPopFlag() && At(2, 4).GetPopFlag() && At(2, 5).GetPopFlag());
+                Assert.True(Play.At(3, 4).GetPopFlag() && Play.At(3, 5).GetPopFlag() && Play.At(2, 4).GetPopFlag() && Play.At(2, 5).GetPopFlag());
                 Assert.Equal(4, flagged());
             });
-            InGame(15, host =>
+            Play.InGame(15, host =>
             {
                 SkillProcess.StartSkillProcess(11000, 3, 4);
                 Assert.Equal(0, flagged());
@@ -325,7 +294,7 @@ namespace Tests
                 SkillProcess.StartSkillProcess(10100, 2, 1);
                 Assert.Equal(8, flagged());
                 SkillProcess.StartSkillProcess(10001, 3, 1);
-                Assert.True(At(3, 1).GetPopFlag() && At(1, 1).GetPopFlag() && At(0, 2).GetPopFlag());
+                Assert.True(Play.At(3, 1).GetPopFlag() && Play.At(1, 1).GetPopFlag() && Play.At(0, 2).GetPopFlag());
                 Assert.Equal(11, flagged());
                 // The whale takes every bubble in reach, stone too.
                 SkillProcess.StartSkillProcess(11111, 0, 0);
