@@ -85,6 +85,7 @@ namespace UnityEngine
         private object mWait;
         private Coroutine mWaiter;
         private float mWakeAt;
+        private int mYieldFrame;
 
         internal Coroutine(MonoBehaviour owner, IEnumerator routine)
         {
@@ -151,6 +152,7 @@ namespace UnityEngine
                 if (y is AsyncOperation && ((AsyncOperation)y).isDone) continue;
                 if (y is WaitForSeconds) mWakeAt = Time.time + ((WaitForSeconds)y).mSeconds;
                 mWait = y ?? this;
+                mYieldFrame = Time.frameCount;
                 return;
             }
         }
@@ -160,7 +162,7 @@ namespace UnityEngine
             object w = mWait;
             if (w is WaitForEndOfFrame) return endOfFrame;
             if (endOfFrame) return false;
-            if (w == this || w is WaitForFixedUpdate) return true;
+            if (w == this || w is WaitForFixedUpdate) return Time.frameCount > mYieldFrame;
             if (w is WaitForSeconds) return Time.time >= mWakeAt - 0.0001f;
             if (w is CustomYieldInstruction) return !((CustomYieldInstruction)w).keepWaiting;
             if (w is Coroutine) return ((Coroutine)w).mDone;
@@ -189,14 +191,14 @@ namespace UnityEngine
 
         public static void RegisterScene(string name, Action setup) { sScenes[name] = setup; }
 
-        /// <summary> Builds a scene object tree with Awake held back until the whole tree exists. </summary>
-        public static T Build<T>(Func<T> build)
+        /// <summary> Builds an object tree with Awake held back until the whole tree exists; a scene setup (fill) also gets its empty serialized fields filled. </summary>
+        public static T Build<T>(Func<T> build, bool fill = true)
         {
             bool outer = sDeferred == null;
             if (outer) sDeferred = new List<MonoBehaviour>();
             T result = build();
             if (!outer) return result;
-            Serialized.FillBuilt(sDeferred);
+            if (fill) Serialized.FillBuilt(sDeferred);
             List<MonoBehaviour> list = sDeferred;
             sDeferred = null;
             foreach (MonoBehaviour mb in list) Added(mb);
@@ -221,32 +223,33 @@ namespace UnityEngine
             Call(mb, "Awake");
         }
 
+        /// <summary> Wakes or puts to sleep the behaviours of an object and of its active children, as its activity changes. </summary>
         internal static void ActiveChanged(GameObject go, bool active)
         {
             if (go.IsAsset) return;
-            foreach (Transform t in go.transform.SelfAndDescendants().ToList())
+            foreach (MonoBehaviour mb in go.GetComponents<MonoBehaviour>())
             {
-                if (t != go.transform && !t.gameObject.activeSelf) continue;
-                foreach (MonoBehaviour mb in t.gameObject.GetComponents<MonoBehaviour>())
+                if (!sBehaviours.Contains(mb) || (sDeferred != null && sDeferred.Contains(mb))) continue;
+                if (active)
                 {
-                    if (!sBehaviours.Contains(mb)) continue;
-                    if (active)
-                    {
-                        Awake(mb);
-                        if (mb.enabled) Call(mb, "OnEnable");
-                    }
-                    else
-                    {
-                        if (mb.enabled) Call(mb, "OnDisable");
-                        mb.StopAllCoroutines();
-                    }
+                    Awake(mb);
+                    if (mb.enabled) Call(mb, "OnEnable");
                 }
+                else
+                {
+                    if (mb.mAwoken && mb.enabled) Call(mb, "OnDisable");
+                    mb.StopAllCoroutines();
+                }
+            }
+            foreach (Transform c in go.transform.mChildren.ToList())
+            {
+                if (Object.IsAlive(c) && c.gameObject.activeSelf) ActiveChanged(c.gameObject, active);
             }
         }
 
         internal static void EnabledChanged(MonoBehaviour mb, bool enabled)
         {
-            if (sBehaviours.Contains(mb)) Call(mb, enabled ? "OnEnable" : "OnDisable");
+            if (sBehaviours.Contains(mb) && mb.mAwoken) Call(mb, enabled ? "OnEnable" : "OnDisable");
         }
 
         internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine)

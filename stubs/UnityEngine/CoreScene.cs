@@ -227,7 +227,7 @@ namespace UnityEngine
                     foreach (Component c in t.gameObject.mComponents.ToArray()) PlayerLoop.Added(c);
                 }
                 return 0;
-            });
+            }, false);
             return Result(original, root, map);
         }
 
