@@ -279,9 +279,11 @@ namespace UnityEngine
         {
             for (Type t = from.GetType(); t != typeof(Component) && t != typeof(Behaviour) && t != typeof(MonoBehaviour); t = t.BaseType)
             {
+                // A game script's copy keeps only its serialized fields, as the engine's does; an engine component is copied whole.
+                List<FieldInfo> serialized = t.Assembly == typeof(Object).Assembly ? null : Serialized.Fields(t).ToList();
                 foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
-                    if (f.IsInitOnly) continue;
+                    if (f.IsInitOnly || (serialized != null && !serialized.Contains(f))) continue;
                     f.SetValue(to, Remap(f.GetValue(from), map));
                 }
             }
