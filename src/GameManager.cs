@@ -835,7 +835,7 @@ public class GameManager : MonoBehaviour
                     if (SkillManager.Instance.GetSkillCode() == 10010)
                     {
                         if ((lastbubble.GetColor() >= BubbleColor.ColorRed && lastbubble.GetColor() <= BubbleColor.ColorPurple) ||
-                            (lastbubble.GetColor() >= BubbleColor.ColorRed && lastbubble.GetColor() <= BubbleColor.ColorPurple))
+                            (lastbubble.GetColor() >= BubbleColor.ColorBreakable && lastbubble.GetColor() <= BubbleColor.ColorBreakablePurple))
                         {
                             lastbubble.SetPopFlag(true);
                             lastbubble.PopStarter(BubblePopType.Skill);

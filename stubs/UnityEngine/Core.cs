@@ -20,7 +20,6 @@ namespace UnityEngine
         internal bool mDestroyPending;
 
         public virtual string name { get { return mName; } set { mName = value ?? string.Empty; } }
-        public int GetInstanceID() { return mId; }
         public override string ToString() { return name + " (" + GetType().Name + ")"; }
         public override int GetHashCode() { return mId; }
         public override bool Equals(object other) { return other is Object o ? this == o : other == null && !IsAlive(this); }
@@ -122,7 +121,6 @@ namespace UnityEngine
         {
             get { return mActive && !mDestroyed && (transform.parent == null || transform.parent.gameObject.activeInHierarchy); }
         }
-        public bool isStatic { get; set; }
         public bool IsAsset { get { return mAsset || (transform.parent != null && transform.parent.gameObject.IsAsset); } }
 
         internal static void RootChanged(GameObject go, bool isRoot)
@@ -193,8 +191,6 @@ namespace UnityEngine
             return mComponents.FirstOrDefault(c => IsAlive(c) && c.GetType().Name == type);
         }
         public T[] GetComponents<T>() { return mComponents.Where(c => IsAlive(c) && c is T).Cast<T>().ToArray(); }
-        public T GetComponentInChildren<T>() { return GetComponentInChildren<T>(false); }
-        public T GetComponentInChildren<T>(bool includeInactive) { return GetComponentsInChildren<T>(includeInactive).FirstOrDefault(); }
         public T[] GetComponentsInChildren<T>() { return GetComponentsInChildren<T>(false); }
         public T[] GetComponentsInChildren<T>(bool includeInactive)
         {
@@ -205,15 +201,6 @@ namespace UnityEngine
                 list.AddRange(t.gameObject.GetComponents<T>());
             }
             return list.ToArray();
-        }
-        public T GetComponentInParent<T>()
-        {
-            for (Transform t = transform; t != null; t = t.parent)
-            {
-                T c = t.gameObject.GetComponent<T>();
-                if (c != null) return c;
-            }
-            return default(T);
         }
 
         public void SendMessage(string methodName) { SendMessage(methodName, null); }
@@ -244,7 +231,6 @@ namespace UnityEngine
             return null;
         }
         public static GameObject FindWithTag(string tag) { return FindGameObjectsWithTag(tag).FirstOrDefault(); }
-        public static GameObject FindGameObjectWithTag(string tag) { return FindWithTag(tag); }
         public static GameObject[] FindGameObjectsWithTag(string tag)
         {
             return SceneObjects().Where(g => g.activeInHierarchy && g.tag == tag).ToArray();
@@ -264,11 +250,8 @@ namespace UnityEngine
         public Component GetComponent(Type type) { return mGameObject.GetComponent(type); }
         public T GetComponent<T>() { return mGameObject.GetComponent<T>(); }
         public T[] GetComponents<T>() { return mGameObject.GetComponents<T>(); }
-        public T GetComponentInChildren<T>() { return mGameObject.GetComponentInChildren<T>(); }
-        public T GetComponentInChildren<T>(bool includeInactive) { return mGameObject.GetComponentInChildren<T>(includeInactive); }
         public T[] GetComponentsInChildren<T>() { return mGameObject.GetComponentsInChildren<T>(); }
         public T[] GetComponentsInChildren<T>(bool includeInactive) { return mGameObject.GetComponentsInChildren<T>(includeInactive); }
-        public T GetComponentInParent<T>() { return mGameObject.GetComponentInParent<T>(); }
         public void SendMessage(string methodName) { mGameObject.SendMessage(methodName); }
         public void SendMessage(string methodName, object value) { mGameObject.SendMessage(methodName, value); }
     }
@@ -286,7 +269,6 @@ namespace UnityEngine
                 if (this is MonoBehaviour mb && gameObject.activeInHierarchy) PlayerLoop.EnabledChanged(mb, value);
             }
         }
-        public bool isActiveAndEnabled { get { return mEnabled && gameObject.activeInHierarchy; } }
     }
 
     public class MonoBehaviour : Behaviour
@@ -298,25 +280,12 @@ namespace UnityEngine
         public bool useGUILayout { get; set; }
 
         public Coroutine StartCoroutine(IEnumerator routine) { return PlayerLoop.StartCoroutine(this, routine); }
-        public Coroutine StartCoroutine(string methodName) { return StartCoroutine((IEnumerator)CallByName(methodName, null)); }
-        public Coroutine StartCoroutine(string methodName, object value) { return StartCoroutine((IEnumerator)CallByName(methodName, value)); }
-        public void StopCoroutine(Coroutine routine) { if (routine != null) routine.Stop(); }
-        public void StopCoroutine(IEnumerator routine)
-        {
-            foreach (Coroutine c in mCoroutines.ToArray()) if (c.Root == routine) c.Stop();
-        }
-        public void StopCoroutine(string methodName)
-        {
-            foreach (Coroutine c in mCoroutines.ToArray()) if (c.MethodName == methodName) c.Stop();
-        }
         public void StopAllCoroutines() { foreach (Coroutine c in mCoroutines.ToArray()) c.Stop(); }
 
         public void Invoke(string methodName, float time) { mInvokes.Add(new KeyValuePair<string, float>(methodName, Time.time + time)); }
         public void CancelInvoke() { mInvokes.Clear(); }
         public void CancelInvoke(string methodName) { mInvokes.RemoveAll(p => p.Key == methodName); }
-        public bool IsInvoking(string methodName) { return mInvokes.Any(p => p.Key == methodName); }
 
-        public static void print(object message) { Debug.Log(message); }
 
         /// <summary> Calls a method of this behaviour by name, private ones included, as Unity's messages do. </summary>
         internal object CallByName(string methodName, object value)
@@ -372,7 +341,6 @@ namespace UnityEngine
         public int childCount { get { return mChildren.Count(c => IsAlive(c)); } }
         public Transform GetChild(int index) { return mChildren.Where(c => IsAlive(c)).ElementAt(index); }
         public IEnumerator GetEnumerator() { return mChildren.Where(c => IsAlive(c)).ToList().GetEnumerator(); }
-        public int GetSiblingIndex() { return mParent == null ? 0 : mParent.mChildren.IndexOf(this); }
         public void SetSiblingIndex(int index)
         {
             if (mParent == null) return;
@@ -380,7 +348,6 @@ namespace UnityEngine
             mParent.mChildren.Insert(Math.Max(0, Math.Min(index, mParent.mChildren.Count)), this);
         }
         public void SetAsLastSibling() { SetSiblingIndex(int.MaxValue); }
-        public void SetAsFirstSibling() { SetSiblingIndex(0); }
 
         public void SetParent(Transform p) { SetParent(p, true); }
         public void SetParent(Transform p, bool worldPositionStays)
@@ -408,8 +375,6 @@ namespace UnityEngine
         public Vector3 localPosition { get { return mLocalPosition; } set { mLocalPosition = value; } }
         public Quaternion localRotation { get { return mLocalRotation; } set { mLocalRotation = value; } }
         public Vector3 localScale { get { return mLocalScale; } set { mLocalScale = value; } }
-        public Vector3 localEulerAngles { get { return mLocalRotation.eulerAngles; } set { mLocalRotation = Quaternion.Euler(value); } }
-        public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
 
         public Vector3 lossyScale
         {
@@ -436,7 +401,6 @@ namespace UnityEngine
         private static Quaternion Inverse(Quaternion q) { return new Quaternion(-q.x, -q.y, -q.z, q.w); }
 
 
-        public void Translate(Vector3 translation) { localPosition += translation; }
         public void Rotate(Vector3 eulers) { mLocalRotation = mLocalRotation * Quaternion.Euler(eulers); }
         public void Rotate(float x, float y, float z) { Rotate(new Vector3(x, y, z)); }
         public void Rotate(Vector3 axis, float angle) { mLocalRotation = mLocalRotation * Quaternion.AngleAxis(angle, axis); }
@@ -452,8 +416,6 @@ namespace UnityEngine
             }
             return t;
         }
-        public Transform FindChild(string path) { return Find(path); }
-        public bool IsChildOf(Transform p) { for (Transform t = this; t != null; t = t.mParent) if (t == p) return true; return false; }
 
         internal IEnumerable<Transform> SelfAndDescendants()
         {
@@ -469,8 +431,6 @@ namespace UnityEngine
     public sealed class RectTransform : Transform
     {
         public Vector2 sizeDelta = new Vector2(100f, 100f);
-        public Vector2 anchorMin = new Vector2(0.5f, 0.5f);
-        public Vector2 anchorMax = new Vector2(0.5f, 0.5f);
         public Vector2 pivot = new Vector2(0.5f, 0.5f);
 
         public Vector2 anchoredPosition

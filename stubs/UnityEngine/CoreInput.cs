@@ -8,8 +8,6 @@ namespace UnityEngine
 {
     public struct Touch
     {
-        public int fingerId;
-        public Vector2 position;
         public TouchPhase phase;
     }
 
@@ -26,7 +24,6 @@ namespace UnityEngine
         public static bool GetMouseButtonDown(int button) { return button == 0 && sDown; }
         public static bool GetMouseButtonUp(int button) { return button == 0 && sUp; }
         public static bool GetKeyDown(KeyCode key) { return sKeysDown.Contains(key); }
-        public static bool GetKeyUp(KeyCode key) { return sKeysDown.Contains(key); }
 
         /// <summary> The host sets the mouse for the next frame: down marks a press, up a release. </summary>
         public static void SetMouse(Vector2 position, bool held, bool down, bool up)
@@ -51,7 +48,6 @@ namespace UnityEngine
 
     public class Camera : Behaviour
     {
-        public bool orthographic = true;
         public float orthographicSize = 6.4f;
 
         public static Camera main

@@ -17,11 +17,8 @@ namespace UnityEngine
         public static float timeScale = 1f;
         public static float deltaTime { get { return FrameStep * timeScale; } }
         public static float unscaledDeltaTime { get { return FrameStep; } }
-        public static float fixedDeltaTime { get { return FrameStep; } }
         public static float time { get; internal set; }
-        public static float unscaledTime { get; internal set; }
         public static float realtimeSinceStartup { get; internal set; }
-        public static float timeSinceLevelLoad { get { return time - PlayerLoop.LevelLoadTime; } }
         public static int frameCount { get; internal set; }
     }
 
@@ -34,7 +31,6 @@ namespace UnityEngine
     }
 
     public sealed class WaitForEndOfFrame : YieldInstruction { }
-    public sealed class WaitForFixedUpdate : YieldInstruction { }
 
     public abstract class CustomYieldInstruction : IEnumerator
     {
@@ -51,26 +47,11 @@ namespace UnityEngine
         public override bool keepWaiting { get { return Time.realtimeSinceStartup < mUntil - 0.0001f; } }
     }
 
-    public class WaitUntil : CustomYieldInstruction
-    {
-        private readonly Func<bool> mPredicate;
-        public WaitUntil(Func<bool> predicate) { mPredicate = predicate; }
-        public override bool keepWaiting { get { return !mPredicate(); } }
-    }
-
-    public class WaitWhile : CustomYieldInstruction
-    {
-        private readonly Func<bool> mPredicate;
-        public WaitWhile(Func<bool> predicate) { mPredicate = predicate; }
-        public override bool keepWaiting { get { return mPredicate(); } }
-    }
-
     public class AsyncOperation : YieldInstruction
     {
         public bool isDone { get; internal set; }
         public float progress { get; internal set; }
         public bool allowSceneActivation = true;
-        public int priority { get; set; }
         internal string mScene;
     }
 
@@ -79,8 +60,6 @@ namespace UnityEngine
     {
         internal readonly MonoBehaviour mOwner;
         internal readonly Stack<IEnumerator> mStack = new Stack<IEnumerator>();
-        internal IEnumerator Root;
-        internal string MethodName;
         internal bool mDone;
         private object mWait;
         private Coroutine mWaiter;
@@ -90,7 +69,6 @@ namespace UnityEngine
         internal Coroutine(MonoBehaviour owner, IEnumerator routine)
         {
             mOwner = owner;
-            Root = routine;
             mStack.Push(routine);
         }
 
@@ -162,7 +140,7 @@ namespace UnityEngine
             object w = mWait;
             if (w is WaitForEndOfFrame) return endOfFrame;
             if (endOfFrame) return false;
-            if (w == this || w is WaitForFixedUpdate) return Time.frameCount > mYieldFrame;
+            if (w == this) return Time.frameCount > mYieldFrame;
             if (w is WaitForSeconds) return Time.time >= mWakeAt - 0.0001f;
             if (w is CustomYieldInstruction) return !((CustomYieldInstruction)w).keepWaiting;
             if (w is Coroutine) return ((Coroutine)w).mDone;
@@ -185,7 +163,6 @@ namespace UnityEngine
         private static readonly Dictionary<KeyValuePair<Type, string>, MethodInfo> sMethods = new Dictionary<KeyValuePair<Type, string>, MethodInfo>();
 
         internal static bool AssetBuilding;
-        internal static float LevelLoadTime;
         public static string ActiveScene { get; private set; } = string.Empty;
         public static IEnumerable<string> Scenes { get { return sScenes.Keys; } }
 
@@ -315,7 +292,6 @@ namespace UnityEngine
         {
             Time.frameCount++;
             Time.time += Time.deltaTime;
-            Time.unscaledTime += Time.unscaledDeltaTime;
             Time.realtimeSinceStartup += Time.unscaledDeltaTime;
 
             foreach (MonoBehaviour mb in sBehaviours.ToArray())
@@ -458,7 +434,6 @@ namespace UnityEngine
             }
             FlushDestroyed();
             ActiveScene = name;
-            LevelLoadTime = Time.time;
             Build(() => { setup(); return 0; });
         }
     }

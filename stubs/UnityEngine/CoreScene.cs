@@ -28,7 +28,7 @@ namespace UnityEngine
         private static readonly Dictionary<string, Object> sAssets = new Dictionary<string, Object>();
 
         /// <summary> The folder that holds the text resources; the game's build copies them beside it. </summary>
-        public static string Root = Path.Combine(AppContext.BaseDirectory, "Resources");
+        private static readonly string Root = Path.Combine(AppContext.BaseDirectory, "Resources");
 
         /// <summary> Registers the setup that builds the prefab found at this path. </summary>
         public static void RegisterPrefab(string path, Func<GameObject> build) { sPrefabBuilders[path] = build; sAssets.Remove(path); }
@@ -250,8 +250,6 @@ namespace UnityEngine
                 RectTransform rt = (RectTransform)go.AddComponentInternal(typeof(RectTransform), false);
                 RectTransform srt = (RectTransform)st;
                 rt.sizeDelta = srt.sizeDelta;
-                rt.anchorMin = srt.anchorMin;
-                rt.anchorMax = srt.anchorMax;
                 rt.pivot = srt.pivot;
             }
             if (parent != null) go.transform.SetParent(parent, false);
@@ -323,20 +321,9 @@ namespace UnityEngine
 
 namespace UnityEngine.SceneManagement
 {
-    public struct Scene
-    {
-        public string name { get; internal set; }
-        public bool IsValid() { return !string.IsNullOrEmpty(name); }
-    }
-
-    public enum LoadSceneMode { Single, Additive }
-
     public static class SceneManager
     {
-        public static Scene GetActiveScene() { return new Scene { name = PlayerLoop.ActiveScene }; }
         public static void LoadScene(string sceneName) { PlayerLoop.QueueLoad(sceneName, false); }
-        public static void LoadScene(string sceneName, LoadSceneMode mode) { LoadScene(sceneName); }
         public static AsyncOperation LoadSceneAsync(string sceneName) { return PlayerLoop.QueueLoad(sceneName, true); }
-        public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode) { return LoadSceneAsync(sceneName); }
     }
 }
