@@ -24,11 +24,16 @@ namespace Host
             mOut = output;
         }
 
-        /// <summary> Registers every scene and prefab and opens the first scene. </summary>
-        public void Start()
+        public static void Register()
         {
             Scenes.Register();
             Prefabs.Register();
+        }
+
+        /// <summary> Registers every scene and prefab and opens the first scene. </summary>
+        public void Start()
+        {
+            Register();
             PlayerLoop.LoadNow(User.IsTermsUse ? "Title" : "TermsUse");
         }
 

@@ -146,16 +146,6 @@ namespace Host
     /// <summary> What the editor sets on the game scene's objects beyond their names and places. </summary>
     internal static class GameSetup
     {
-        /// <summary> A canvas drawn by the camera: 720x1280 pixels at 0.01 world units each. </summary>
-        public static GameObject Canvas(string name)
-        {
-            GameObject canvas = UI(name, null);
-            RectTransform rt = canvas.GetComponent<RectTransform>();
-            rt.sizeDelta = new Vector2(720f, 1280f);
-            rt.localScale = new Vector3(0.01f, 0.01f, 1f);
-            return canvas;
-        }
-
         /// <summary> A tagged box collider centred at x,y, w by h pixels. </summary>
         public static GameObject Wall(string name, GameObject parent, string tag, float x, float y, float w, float h)
         {
@@ -171,29 +161,6 @@ namespace Host
             CircleCollider2D circle = go.GetComponent<CircleCollider2D>();
             circle.radius = GlobalData.nBubbleWidth / 2f;
             circle.isTrigger = true;
-        }
-
-        /// <summary> Sets a serialized field of one of the object's behaviours, as the editor pointed it. </summary>
-        public static GameObject Set(this GameObject go, string field, object value)
-        {
-            foreach (MonoBehaviour mb in go.GetComponents<MonoBehaviour>())
-            {
-                for (Type t = mb.GetType(); t != null && t != typeof(MonoBehaviour); t = t.BaseType)
-                {
-                    FieldInfo f = t.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-                    if (f == null) continue;
-                    f.SetValue(mb, value);
-                    return go;
-                }
-            }
-            throw new ArgumentException(go.name + " has no field " + field);
-        }
-
-        /// <summary> A serialized field the editor left empty: the game fills it itself. </summary>
-        public static GameObject Empty(this GameObject go, string field)
-        {
-            Serialized.Empty(go, field);
-            return go;
         }
 
         public static Sprite[] Sprites(string name, int count)

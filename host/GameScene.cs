@@ -34,7 +34,7 @@ namespace Host
 
         private static void GameMap()
         {
-            GameObject map = GameSetup.Canvas("-GameUI_Map");
+            GameObject map = Canvas("-GameUI_Map", 0.01f);
             UI("-Background", UI("-Map_Background", map), typeof(Image)).GetComponent<RectTransform>().sizeDelta = new Vector2(720f, 1280f);
 
             // The grid scrolls up with -Map; its layers share one origin, the grid's top left corner.
@@ -94,7 +94,7 @@ namespace Host
 
         private static void GameUI()
         {
-            GameObject ui = GameSetup.Canvas("-GameUI_UI");
+            GameObject ui = Canvas("-GameUI_UI", 0.01f);
 
             GameObject top = UI("-TopUI", ui, typeof(UIUpdaterTop)).At(0f, 590f);
             GameObject rescue = UI("Rescue", top, typeof(Image)).At(-290f, 0f);

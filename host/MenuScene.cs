@@ -21,9 +21,9 @@ namespace Host
             GameObject content = UI("Content", list).At(0f, 400f);
             list.GetComponent<ScrollRect>().content = content.GetComponent<RectTransform>();
 
-            menu.Ref("mScrollRect", list.GetComponent<ScrollRect>())
-                .Ref("mPrefab", Prefabs.StageItem(content).GetComponent<RectTransform>())
-                .Ref("mGoldDisplayer", Prefabs.Gold(menu).At(200f, 580f).GetComponent<GoldDisplayer>());
+            menu.Set("mScrollRect", list.GetComponent<ScrollRect>())
+                .Set("mPrefab", Prefabs.StageItem(content).GetComponent<RectTransform>())
+                .Set("mGoldDisplayer", Prefabs.Gold(menu).At(200f, 580f).GetComponent<GoldDisplayer>());
         }
     }
 
@@ -36,16 +36,16 @@ namespace Host
                 Label(p, "Title", 12);
                 GameObject save = UI("LastSave", p);
                 Label(save, "Label", 29);
-                p.Ref("mTextLastSaveTime", Label(save, "Time", 0).GetComponent<UITextFont>());
+                p.Set("mTextLastSaveTime", Label(save, "Time", 0).GetComponent<UITextFont>());
             });
             Popup<PopupLanguage>("PopupLanguage", p =>
-                p.Ref("mPrefab", UI("LanguageItem", UI("List", p), typeof(LanguageItem)).GetComponent<RectTransform>()));
+                p.Set("mPrefab", UI("LanguageItem", UI("List", p), typeof(LanguageItem)).GetComponent<RectTransform>()));
             Popup<PopupHelp>("PopupHelp", p =>
             {
                 p.Len("mIcons", 29);
                 ScrollRect scroll = UI("Scroll", p, typeof(ScrollRect)).GetComponent<ScrollRect>();
                 scroll.content = UI("Content", scroll.gameObject).GetComponent<RectTransform>();
-                p.Ref("mScrollRect", scroll).Ref("mPrefab", UI("HelpItem", scroll.content.gameObject, typeof(HelpItem)).GetComponent<RectTransform>());
+                p.Set("mScrollRect", scroll).Set("mPrefab", UI("HelpItem", scroll.content.gameObject, typeof(HelpItem)).GetComponent<RectTransform>());
             });
             Popup<PopupCSCenter>("PopupCSCenter", p => p.Len("mIconItems", 3).Len("mInfos", 3));
             Popup<PopupYesNo>("PopupYesNo", null);
@@ -54,16 +54,16 @@ namespace Host
             Popup<PopupExit>("PopupExit", null);
             Popup<PopupGoldShop>("PopupGoldShop", p =>
             {
-                p.Ref("mGoldDisplayer", Gold(p).GetComponent<GoldDisplayer>())
-                    .Ref("mImgTags", new[] { Resources.Load<Sprite>("tag_free"), Resources.Load<Sprite>("tag_hot"), Resources.Load<Sprite>("tag_best") })
-                    .Ref("mPrefab", UI("GoldShopItem", UI("List", p), typeof(GoldShopItem)).GetComponent<RectTransform>());
+                p.Set("mGoldDisplayer", Gold(p).GetComponent<GoldDisplayer>())
+                    .Set("mImgTags", new[] { Resources.Load<Sprite>("tag_free"), Resources.Load<Sprite>("tag_hot"), Resources.Load<Sprite>("tag_best") })
+                    .Set("mPrefab", UI("GoldShopItem", UI("List", p), typeof(GoldShopItem)).GetComponent<RectTransform>());
             });
             Popup<PopupItemShop>("PopupItemShop", p => p.Len("mSprites", 3));
             Popup<PopupPause>("PopupPause", null);
             Popup<PopupReview>("PopupReview", null);
             Popup<PopupComingSoon>("PopupComingSoon", null);
-            Popup<PopupContinue>("PopupContinue", p => p.Ref("mGoldDisplayer", Gold(p).GetComponent<GoldDisplayer>()));
-            Popup<PopupSkillCharge>("PopupSkillCharge", p => p.Len("mSprites", 4).Ref("mGoldDisplayer", Gold(p).GetComponent<GoldDisplayer>()));
+            Popup<PopupContinue>("PopupContinue", p => p.Set("mGoldDisplayer", Gold(p).GetComponent<GoldDisplayer>()));
+            Popup<PopupSkillCharge>("PopupSkillCharge", p => p.Len("mSprites", 4).Set("mGoldDisplayer", Gold(p).GetComponent<GoldDisplayer>()));
             Popup<PopupStageClear>("PopupStageClear", p =>
             {
                 p.Len("mFailStars", 3).Len("mSuccessStars", 3);
@@ -72,19 +72,19 @@ namespace Host
                 GameObject inner = UI("Panel", panel);
                 UI("ParticleRange1", inner);
                 UI("ParticleRange2", inner);
-                p.Ref("mPanel", panel.GetComponent<RectTransform>());
+                p.Set("mPanel", panel.GetComponent<RectTransform>());
             });
             Popup<PopupGameOver>("PopupGameOver", p =>
             {
                 p.Len("mFailStars", 3).Len("mSuccessStars", 3);
                 UI("gamma", p);
-                p.Ref("mChaBoss", UI("cha_boss", null, typeof(Animator)));
+                p.Set("mChaBoss", UI("cha_boss", null, typeof(Animator)));
             });
 
             Resources.RegisterPrefab("Prefabs/Menu/ToastMsg", () =>
             {
                 GameObject toast = UI("ToastMsg", null, typeof(ToastMsg));
-                return toast.Ref("mUITextFont", Label(toast, "Text", 0).GetComponent<UITextFont>());
+                return toast.Set("mUITextFont", Label(toast, "Text", 0).GetComponent<UITextFont>());
             });
         }
 
@@ -101,45 +101,24 @@ namespace Host
         /// <summary> A text the game fills, or with a text ID a label in the player's language. </summary>
         private static GameObject Label(GameObject parent, string name, int textId)
         {
-            return UI(name, parent, typeof(Text), typeof(UITextFont)).Ref("m_LocalizingTextID", textId);
+            return UI(name, parent, typeof(Text), typeof(UITextFont)).Set("m_LocalizingTextID", textId);
         }
 
         internal static GameObject Gold(GameObject parent)
         {
             GameObject gold = UI("Gold", parent, typeof(GoldDisplayer));
-            return gold.Ref("mText", UI("Text", gold, typeof(Text)).GetComponent<Text>());
+            return gold.Set("mText", UI("Text", gold, typeof(Text)).GetComponent<Text>());
         }
 
         /// <summary> One stage of the menu's list: locked and open buttons, its number and stars. </summary>
         internal static GameObject StageItem(GameObject parent)
         {
             GameObject item = UI("StageItem", parent, typeof(StageItem)).Len("mImgStars", 3)
-                .Ref("mSpriteStars", new[] { Resources.Load<Sprite>("star_off"), Resources.Load<Sprite>("star_on") });
+                .Set("mSpriteStars", new[] { Resources.Load<Sprite>("star_off"), Resources.Load<Sprite>("star_on") });
             GameObject num = UI("Num", item, typeof(UIImgNum)).Len("mSpriteNums", 10);
-            num.Ref("mPrefab", UI("Digit", num, typeof(Image)).GetComponent<RectTransform>());
-            return item.Ref("mButtons", new[] { UI("Locked", item), UI("Open", item) })
-                .Ref("mStageNum", num.GetComponent<UIImgNum>());
-        }
-    }
-
-    /// <summary> Sets a serialized field that the editor pointed at a given object. </summary>
-    internal static class MenuSetup
-    {
-        public static GameObject Ref(this GameObject go, string field, object value)
-        {
-            foreach (MonoBehaviour mb in go.GetComponents<MonoBehaviour>())
-            {
-                for (System.Type t = mb.GetType(); t != null; t = t.BaseType)
-                {
-                    FieldInfo f = t.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-                    if (f != null)
-                    {
-                        f.SetValue(mb, value);
-                        return go;
-                    }
-                }
-            }
-            throw new System.ArgumentException(go.name + " has no field " + field);
+            num.Set("mPrefab", UI("Digit", num, typeof(Image)).GetComponent<RectTransform>());
+            return item.Set("mButtons", new[] { UI("Locked", item), UI("Open", item) })
+                .Set("mStageNum", num.GetComponent<UIImgNum>());
         }
     }
 }

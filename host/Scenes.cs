@@ -20,10 +20,13 @@ namespace Host
             PlayerLoop.RegisterScene("Game", GameScene);
         }
 
-        internal static GameObject Canvas()
+        /// <summary> A 720x1280 canvas; the game's, drawn by the camera, are 0.01 world units a pixel. </summary>
+        internal static GameObject Canvas(string name = "Canvas", float scale = 1f)
         {
-            GameObject canvas = UI("Canvas", null);
-            canvas.GetComponent<RectTransform>().sizeDelta = new Vector2(720f, 1280f);
+            GameObject canvas = UI(name, null);
+            RectTransform rt = canvas.GetComponent<RectTransform>();
+            rt.sizeDelta = new Vector2(720f, 1280f);
+            rt.localScale = new Vector3(scale, scale, 1f);
             return canvas;
         }
 

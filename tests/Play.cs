@@ -58,8 +58,7 @@ namespace Tests
                 PlayerPrefs.SetInt("TestMode", 1);
                 PlayerPrefs.SetInt("OpenLevel", level);
                 PlayerPrefs.SetInt("ShellBoxCount", shellBoxCount);
-                Scenes.Register();
-                Prefabs.Register();
+                GameHost.Register();
                 PlayerLoop.RegisterScene("Blank", () => { });
                 try
                 {

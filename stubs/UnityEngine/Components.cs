@@ -112,7 +112,7 @@ namespace UnityEngine
 namespace UnityEngine.PostProcessing
 {
     /// <summary> The camera's post-processing; the game imports its namespace and draws nothing with it. </summary>
-    public class PostProcessingBehaviour : Behaviour
+    internal class PostProcessingBehaviour : Behaviour
     {
     }
 }
