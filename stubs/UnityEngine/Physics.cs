@@ -17,11 +17,11 @@ namespace UnityEngine
         public Ray2D(Vector2 origin, Vector2 direction)
         {
             mOrigin = origin;
-            mDirection = Geometry.Normalized(direction);
+            mDirection = direction.normalized;
         }
 
         public Vector2 origin { get { return mOrigin; } set { mOrigin = value; } }
-        public Vector2 direction { get { return mDirection; } set { mDirection = Geometry.Normalized(value); } }
+        public Vector2 direction { get { return mDirection; } set { mDirection = value.normalized; } }
     }
 
     public struct RaycastHit2D
@@ -79,7 +79,7 @@ namespace UnityEngine
 
         internal override float DistanceTo(Vector2 p)
         {
-            return Math.Max(0f, Geometry.Length(p - WorldCenter) - WorldRadius);
+            return Math.Max(0f, (p - WorldCenter).magnitude - WorldRadius);
         }
 
         internal override bool Cast(Vector2 o, Vector2 d, float r, out float distance, out Vector2 point)
@@ -115,7 +115,7 @@ namespace UnityEngine
         internal override float DistanceTo(Vector2 p)
         {
             Vector2 m = p - WorldCenter;
-            return Geometry.Length(m - Clamp(m, WorldHalf));
+            return (m - Clamp(m, WorldHalf)).magnitude;
         }
 
         /// <summary> The moving circle against the box widened by r, with rounded corners. </summary>
@@ -125,8 +125,8 @@ namespace UnityEngine
             Vector2 m = o - c;
             distance = 0f;
             point = o;
-            if (Geometry.Length(m - Clamp(m, h)) <= r) return true;
-            if (Geometry.Length(d) == 0f) return false;
+            if ((m - Clamp(m, h)).magnitude <= r) return true;
+            if (d.magnitude == 0f) return false;
 
             // The first entry into the box grown by r on every side.
             float near = float.NegativeInfinity, far = float.PositiveInfinity;
@@ -146,7 +146,7 @@ namespace UnityEngine
             float t = Math.Max(near, 0f);
             Vector2 q = m + d * t;
             Vector2 k = Clamp(q, h);
-            if (Geometry.Length(q - k) <= r + 1e-5f)
+            if ((q - k).magnitude <= r + 1e-5f)
             {
                 distance = t;
                 point = c + k;
@@ -182,7 +182,7 @@ namespace UnityEngine
 
         public static RaycastHit2D[] CircleCastAll(Vector2 origin, float radius, Vector2 direction, float distance)
         {
-            Vector2 d = Geometry.Normalized(direction);
+            Vector2 d = direction.normalized;
             List<RaycastHit2D> hits = new List<RaycastHit2D>();
             foreach (Collider2D c in Colliders())
             {
@@ -211,13 +211,6 @@ namespace UnityEngine
     internal static class Geometry
     {
         internal static float Dot(Vector2 a, Vector2 b) { return a.x * b.x + a.y * b.y; }
-        internal static float Length(Vector2 v) { return (float)Math.Sqrt(Dot(v, v)); }
-
-        internal static Vector2 Normalized(Vector2 v)
-        {
-            float l = Length(v);
-            return l > 1e-5f ? new Vector2(v.x / l, v.y / l) : Vector2.zero;
-        }
 
         /// <summary> The first distance at which a ray from o along unit d is within R of c; 0 when it starts there. </summary>
         internal static bool RayCircle(Vector2 o, Vector2 d, Vector2 c, float R, out float t)
