@@ -76,7 +76,6 @@ namespace Tests
 
             walker.Fsm.ChangeState(Step.Three);
             PlayerLoop.Frame();
-            Assert.Equal(Step.Three, walker.Fsm.State);
             Assert.Equal("Three_Update", walker.Calls[walker.Calls.Count - 1]);
             Assert.Equal(5, walker.Calls.Count);
             Object.DestroyImmediate(go);

@@ -21,7 +21,6 @@ namespace FiniteStateMachine.StateMachine
         public MonoBehaviour Component { get { return mComponent; } }
         public bool IsInTransition { get { return mIsInTransition; } }
         public StateMapping CurrentStateMap { get { return mCurrent; } }
-        public T State { get { return (T)mCurrent.state; } }
 
         public StateMachine(MonoBehaviour component)
         {
@@ -59,7 +58,7 @@ namespace FiniteStateMachine.StateMachine
             return fsm;
         }
 
-        /// <summary> Leaves the current state and enters the new one; a change made inside Exit or Enter goes on after it. </summary>
+        /// <summary> Runs the current state's Exit, then the new state's Enter. </summary>
         public void ChangeState(T newState)
         {
             StateMapping next = mStates[newState];
