@@ -17,6 +17,8 @@ namespace Host
             GameObject menu = UI("Menu", Canvas(), typeof(Menu));
             menu.GetComponent<RectTransform>().sizeDelta = new Vector2(720f, 1280f);
 
+            UI("ButtonLeaderboard", menu, typeof(Image), typeof(Button)).At(-280f, 580f);
+            UI("ButtonAchievement", menu, typeof(Image), typeof(Button)).At(-180f, 580f);
             GameObject list = UI("StageList", menu, typeof(ScrollRect)).At(0f, -100f);
             GameObject content = UI("Content", list).At(0f, 400f);
             list.GetComponent<ScrollRect>().content = content.GetComponent<RectTransform>();

@@ -59,6 +59,28 @@ namespace Tests
         }
 
         [Fact]
+        public void TheServersConfigSetsHowOftenAndFromWhichNetworkInterstitialsCome()
+        {
+            using (ServerProcess server = new ServerProcess())
+            {
+                server.Put("config.json", "{\"result\":200,\"adshowplaycount\":2,\"mediationArray\":[\"admob\",\"vungle\"],\"androbannerad\":[]}");
+                System.Environment.SetEnvironmentVariable("GAME_HOSTS", "rewards.example=" + server.Address);
+                try
+                {
+                    string[] round = { "call Menu ClickStage 4", "wait 8", "call -Manager ButtonPause", "call PopupPause(Clone) ClickExit", "wait 3", "show Menu" };
+                    string[] shows = AtMenu(ReturningPlayer(), round.Concat(round).Concat(round).Concat(round).ToArray());
+                    // What a return logs comes before its show: the ads come with returns 2 and 4.
+                    Assert.Equal(new[] { 0, 1, 0, 1, 0 }, shows.Select(s => Regex.Matches(s, "\\[Ad\\] AdMob interstitial shown").Count));
+                    Assert.Equal(2, Regex.Matches(string.Join("", shows), "\\[Ad\\] ").Count);
+                }
+                finally
+                {
+                    System.Environment.SetEnvironmentVariable("GAME_HOSTS", null);
+                }
+            }
+        }
+
+        [Fact]
         public void StageSelectListsOpenAndLockedStagesAndOpensAStageThroughLoading()
         {
             string dir = ReturningPlayer();

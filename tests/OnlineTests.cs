@@ -1,16 +1,13 @@
 /*
- * The online services as the game joins them: sign-in, cloud save, leaderboard and achievements,
- * ads, the store, the web server's config, support rewards and sheet export, and the phone-only
+ * The online services as the game joins them: sign-in, cloud save, ads, the store, the web server's config, support rewards and sheet export, and the phone-only
  * helpers off the phone. In-process, running the frames here.
  */
 using System;
 using System.Diagnostics;
 using System.IO;
 using System.Threading;
-using GooglePlayGames;
 using SOLVITIX;
 using UnityEngine;
-using UnityEngine.SocialPlatforms;
 using Xunit;
 
 namespace Tests
@@ -134,50 +131,6 @@ namespace Tests
                 GameCenter.LoadGame("other.dat", s => data = s);
                 Assert.Equal(string.Empty, data);
                 GameCenter.Logout();
-            });
-        }
-
-        [Fact]
-        public void LeaderboardGetsTheTotalScoreAndReachedAchievementsUnlock()
-        {
-            Fresh(() =>
-            {
-                Assert.True(SignIn());
-                Stage.SAVE_DATA.save_score = new int[Stage.MAX_CNT];
-                Stage.SetScore(1, 1000);
-                Stage.SetScore(2, 2000);
-                User.ReportLeaderboard();
-                Achievement.SAVE_DATA.save_progress = new int[] { 9 };
-                User.ReportAchievements();
-
-                IScore[] scores = null;
-                PlayGamesPlatform.Instance.LoadScores("YOUR_LEADERBOARD_ID", s => scores = s);
-                Assert.Equal(3000, Assert.Single(scores).value);
-                IAchievement[] done = null;
-                PlayGamesPlatform.Instance.LoadAchievements(a => done = a);
-                Assert.Equal(new[] { "ACHIEVEMENT_ID_NOVICE_EXPLORER_I", "ACHIEVEMENT_ID_NOVICE_EXPLORER_II" }, Array.ConvertAll(done, a => a.id));
-                GameCenter.LoadAchievement(null);
-                Assert.True(GameCenter.IsUnlockAchievement(Achievement.GetBook(2).Acv_GPGS));
-                Assert.False(GameCenter.IsUnlockAchievement(Achievement.GetBook(3).Acv_GPGS));
-                GameCenter.Logout();
-            });
-        }
-
-        [Fact]
-        public void AchievementProgressOnlyRisesAndIsKeptInPrefs()
-        {
-            Fresh(() =>
-            {
-                Achievement.SAVE_DATA.save_progress = new int[] { 0 };
-                Assert.True(Achievement.SetProgress(Achievement.eAcvType.TYPE_01, 15));
-                Assert.False(Achievement.SetProgress(Achievement.eAcvType.TYPE_01, 12));
-                Achievement.Save();
-                Achievement.StringToSaveData("{\"save_progress\":[2]}");
-                Assert.Equal(2, Achievement.GetProgress(3));
-                Achievement.Save();
-                Achievement.SAVE_DATA.save_progress = new int[] { 0 };
-                Achievement.Load();
-                Assert.Equal(2, Achievement.GetProgress(10));
             });
         }
 

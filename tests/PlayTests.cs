@@ -69,6 +69,45 @@ namespace Tests
         }
 
         [Fact]
+        public void AClearReportsTheScoreAndTheStarsWhichTheMenuShowsAfterSigningIn()
+        {
+            TextWriter err = Console.Error;
+            StringWriter log = new StringWriter();
+            Play.InGame(28, host =>
+            {
+                string stages = Stage.SaveDataToString();
+                try
+                {
+                    // Three stars on each of stages 1 to 3: nine in all.
+                    for (int i = 1; i <= 3; ++i) Stage.SetScore(i, 99999);
+                    User.LoginGameCenter(null);
+                    Shoot(host, 360, 900, 4f);
+                    Shoot(host, 648, 1082, 10f);
+                    host.Run("call -Manager ButtonShellBox");
+                    host.Wait(5);
+                    Assert.Equal(9, Achievement.GetProgress(1));
+                    host.Run("call PopupStageClear(Clone) ClickMenu");
+                    host.Wait(3);
+                    host.Run("back");
+                    GameCenter.Logout();
+                    Console.SetError(log);
+                    host.Run("call Menu ClickLeaderboard");
+                    host.Run("call Menu ClickAchievement");
+                }
+                finally
+                {
+                    Console.SetError(err);
+                    GameCenter.Logout();
+                    Stage.StringToSaveData(stages);
+                }
+            }, 99);
+            Assert.Contains("[Leaderboard] YOUR_LEADERBOARD_ID local_player " + (3 * 99999 + 350), log.ToString());
+            Assert.Contains("[Achievements] ACHIEVEMENT_ID_NOVICE_EXPLORER_I 100", log.ToString());
+            Assert.Contains("[Achievements] ACHIEVEMENT_ID_NOVICE_EXPLORER_II 100", log.ToString());
+            Assert.DoesNotContain("ADEPT", log.ToString());
+        }
+
+        [Fact]
         public void OutOfMovesOffersAContinueForGoldThenTheResult()
         {
             Play.InGame(29, host =>

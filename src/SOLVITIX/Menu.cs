@@ -1,7 +1,8 @@
 /*
- * Runs the menu scene: the stage list, the gold, the options and gold shop buttons, today's gift and
- * the exit popup on the back key. IsWillShowInterstitial asks the menu to show an interstitial ad when
- * it opens. The activity indicator is a popup shown over a parent while a request is running.
+ * Runs the menu scene: the stage list, the gold, the options, gold shop, leaderboard and achievements
+ * buttons (the last two sign in first), today's gift and the exit popup on the back key.
+ * IsWillShowInterstitial asks the menu to show an interstitial ad when it opens. The activity
+ * indicator is a popup shown over a parent while a request is running.
  */
 using System;
 using UnityEngine;
@@ -36,7 +37,6 @@ namespace SOLVITIX
             AndroidKeyMgr.Instance.AddBackKeyEvent(ClickBack);
 
             Sound.PlayBgm(Sound.eType.BG_STAGE_SELECT);
-            GameBoost.Instance.GetConfig();
             AdsMgr.Instance.RequestBanner(AdsMgr.eBANNER_TYPE.banner, true);
 
             MakeStageList();
@@ -130,6 +130,18 @@ namespace SOLVITIX
         {
             Sound.PlayEff(Sound.eType.FX_CLICK);
             Popup.Make<PopupGoldShop>("PopupGoldShop").Show(mRectTransform, mGoldDisplayer.Refresh, null);
+        }
+
+        public void ClickLeaderboard()
+        {
+            Sound.PlayEff(Sound.eType.FX_CLICK);
+            User.LoginGameCenter(_login => GameCenter.ShowLeaderboardUI());
+        }
+
+        public void ClickAchievement()
+        {
+            Sound.PlayEff(Sound.eType.FX_CLICK);
+            User.LoginGameCenter(_login => GameCenter.ShowAchievementsUI());
         }
 
         public void ClickBack()

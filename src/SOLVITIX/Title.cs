@@ -1,6 +1,7 @@
 /*
- * Runs the title screen. Awake starts the purchase manager and analytics, logs in again if the
- * save data says so, and may start the music. Start then waits at least four seconds of real time.
+ * Runs the title screen. Awake starts the purchase manager and analytics, asks the web server for
+ * the config that the ads follow, logs in again if the save data says so, and may start the music.
+ * Start then waits at least four seconds of real time.
  * A player with no score on stage 1 goes straight to level 1 through the loading scene. Everyone
  * else gets the menu, which loads in the background during the wait and is activated only once
  * both the wait and the loading are finished.
@@ -22,6 +23,7 @@ namespace SOLVITIX
         {
             Singleton<IAPMgr>.Instance.Init(false, "YOUR_IAP_KEY", IAP.GetPIDs().ToArray(), IAP.GetPrices().ToArray());
             Flurry.Init(false, "YOUR_FLURRY_API_KEY");
+            GameBoost.Instance.GetConfig();
 
             if (User.SAVE_DATA.is_login)
             {
