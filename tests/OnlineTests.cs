@@ -1,6 +1,7 @@
 /*
- * The online services as the game joins them: sign-in, cloud save, ads, the store, the web server's config, support rewards and sheet export, and the phone-only
- * helpers off the phone. In-process, running the frames here.
+ * The online services as the game joins them: sign-in, cloud save, ads, the store, the web
+ * server's config, support rewards and sheet export, and the phone-only helpers off the phone.
+ * In-process, running the frames here.
  */
 using System;
 using System.Diagnostics;
