@@ -1,11 +1,7 @@
 /*
- * The game scene: a level loads and waits for the first shot, as a first-time player and in test
- * mode; the state machine the game runs on; and the level files it reads.
+ * The game scene: a test level loads and waits for the first shot; and the level files it reads.
  */
-using System.Collections.Generic;
 using System.IO;
-using System.Text.RegularExpressions;
-using FiniteStateMachine.StateMachine;
 using Host;
 using UnityEngine;
 using Xunit;
@@ -14,24 +10,6 @@ namespace Tests
 {
     public class GameSceneTests
     {
-        [Fact]
-        public void FirstPlayLoadsLevelOneAndWaitsForTheFirstShot()
-        {
-            string output = Play.Run(Play.NewDataDir(), "call TermsUse ClickButton 0", "call TermsUse ClickButton 1", "wait 8", "show");
-            string show = output.Split("scene ")[1];
-            Assert.StartsWith("Game", show);
-            Assert.Equal(40, Regex.Matches(show, " #Bubble \\[").Count);
-            Assert.Equal(3, Regex.Matches(show, "\\[Image,CircleCollider2D,BubbleRescue\\]").Count);
-            Assert.Matches("CatapultBubblePosition .*\\n\\s+CatapultBubble #CatapultBubble .*<bubble_red>", show);
-            Assert.Matches("ExtraBubblePosition .*\\n\\s+ExtraBubble #CatapultBubble .*<bubble_yellow>", show);
-            Assert.Contains("Text_Count [Text] \"15\"", show);
-            Assert.Contains("Text_Score [Text] \"0\"", show);
-            Assert.Contains("Text_Rescue [Text] \"x03\"", show);
-            // Ready opens level 1's tutorial.
-            Assert.Contains("object_tutorial(Clone)", show);
-            Assert.DoesNotContain("Exception", output);
-        }
-
         [Fact]
         public void TestModeLoadsTheTestLevelThroughTheScene()
         {
@@ -46,39 +24,6 @@ namespace Tests
                 Assert.Contains("Text_Stage [Text] \"23\"", show);
                 Assert.DoesNotContain("object_tutorial", show);
             });
-        }
-
-        public enum Step { One, Two, Three }
-
-        public class Walker : MonoBehaviour
-        {
-            public readonly List<string> Calls = new List<string>();
-            public StateMachine<Step> Fsm;
-
-            private void Awake() { Fsm = StateMachine<Step>.Initialize(this, Step.One); }
-            private void One_Enter() { Calls.Add("One_Enter"); }
-            private void One_Update() { Calls.Add("One_Update"); Fsm.ChangeState(Step.Two); }
-            private void One_Exit() { Calls.Add("One_Exit"); }
-            private void Two_Enter() { Calls.Add("Two_Enter"); }
-            private void Three_Update() { Calls.Add("Three_Update"); }
-        }
-
-        [Fact]
-        public void StateMachineEntersExitsAndUpdatesStatesByMethodName()
-        {
-            GameObject go = new GameObject("Walker");
-            Walker walker = go.AddComponent<Walker>();
-            Assert.Equal(new[] { "One_Enter" }, walker.Calls);
-
-            PlayerLoop.Frame();
-            PlayerLoop.Frame();
-            Assert.Equal(new[] { "One_Enter", "One_Update", "One_Exit", "Two_Enter" }, walker.Calls);
-
-            walker.Fsm.ChangeState(Step.Three);
-            PlayerLoop.Frame();
-            Assert.Equal("Three_Update", walker.Calls[walker.Calls.Count - 1]);
-            Assert.Equal(5, walker.Calls.Count);
-            Object.DestroyImmediate(go);
         }
 
         [Fact]

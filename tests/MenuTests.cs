@@ -168,13 +168,17 @@ namespace Tests
         }
 
         [Fact]
-        public void BackClosesTheTopmostPopupThenOpensTheExitPopupWhoseYesQuits()
+        public void BackClosesTheTopmostPopupThenOpensTheExitPopupWithItsBannerAndMoreGamesWhoseYesQuits()
         {
             string[] shows = AtMenu(ReturningPlayer(), "call Menu ClickOption", "back", "show", "back", "show", "back", "show",
-                "back", "call PopupExit(Clone) ClickYes", "show");
+                "back", "call PopupExit(Clone) ClickMoreGame", "call PopupExit(Clone) ClickYes", "show");
+            Assert.Contains("[Banner] Banner shown", shows[0]);
             Assert.DoesNotContain("Popup", shows[1]);
+            Assert.Contains("[Banner] MediumRectangle shown", shows[1]);
             Assert.Contains("PopupExit(Clone)", shows[2]);
+            Assert.Contains("[Banner] MediumRectangle hidden", shows[2]);
             Assert.DoesNotContain("Popup", shows[3]);
+            Assert.Matches("\\[OpenURL\\] .*play.google.com/store/apps/dev\\?id=DEVELOPER_ID", shows[3]);
             Assert.Equal(4, shows.Length);
         }
     }

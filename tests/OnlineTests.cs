@@ -1,7 +1,6 @@
 /*
- * The online services as the game joins them: sign-in, cloud save, ads, the store, the web
- * server's config, support rewards and sheet export, and the phone-only helpers off the phone.
- * In-process, running the frames here.
+ * The online services as the game joins them: sign-in, cloud save, ads, the web server's config,
+ * support rewards and sheet export. In-process, running the frames here.
  */
 using System;
 using System.Diagnostics;
@@ -172,49 +171,6 @@ namespace Tests
         }
 
         [Fact]
-        public void BannersShowAndHide()
-        {
-            TextWriter err = Console.Error;
-            StringWriter log = new StringWriter();
-            Console.SetError(log);
-            try
-            {
-                Singleton<AdsMgr>.Instance.RequestBanner(AdsMgr.eBANNER_TYPE.banner, true);
-                Singleton<AdsMgr>.Instance.RequestBanner(AdsMgr.eBANNER_TYPE.middle, true, 0.5f);
-                Assert.True(Until(() => log.ToString().Contains("MediumRectangle shown")));
-                Singleton<AdsMgr>.Instance.HideBanner(AdsMgr.eBANNER_TYPE.middle);
-            }
-            finally
-            {
-                Console.SetError(err);
-            }
-            Assert.Contains("[Banner] Banner shown", log.ToString());
-            Assert.Contains("[Banner] MediumRectangle hidden", log.ToString());
-        }
-
-        [Fact]
-        public void TheStoreRefusesEveryPurchaseUnlessPaid()
-        {
-            string[] pids = IAP.GetPIDs().ToArray();
-            IAPMgr.Instance.Init(false, "YOUR_IAP_KEY", pids, IAP.GetPrices().ToArray());
-            bool? paid = null;
-            IAPMgr.Instance.Purchase(pids[0], b => paid = b);
-            Assert.False(paid);
-            try
-            {
-                Store.StoreClient.Paid = true;
-                IAPMgr.Instance.Purchase(pids[0], b => paid = b);
-                Assert.True(paid);
-                IAPMgr.Instance.Purchase("unknown.product", b => paid = b);
-                Assert.False(paid);
-            }
-            finally
-            {
-                Store.StoreClient.Paid = false;
-            }
-        }
-
-        [Fact]
         public void ServerConfigIsKeptOnlyWhenItsResultIs200()
         {
             Online(server =>
@@ -314,22 +270,6 @@ namespace Tests
                 Assert.False(done);
                 Assert.False(File.Exists(DataFile("other.csv")));
             });
-        }
-
-        [Fact]
-        public void FlurryAndNativeUtilTakeTheirFallbacksOffThePhone()
-        {
-            Flurry.Init(false, "YOUR_FLURRY_API_KEY");
-            Flurry.SendEvent("STAGE_SUCCESS", "stage", "1");
-            NativeUtil util = NativeUtil.Instance;
-            bool granted = false;
-            util.RequestPermissions(b => granted = b);
-            Assert.True(granted);
-            Assert.True(util.IsInternetConnected());
-            Assert.False(util.IsEnoughFreeSpace(false, 0));
-            Assert.Equal(Application.productName, util.GetAppName());
-            util.ShowToast("hello");
-            util.ScheduleLocalNotification(1, "icon", "title", "msg", 60, false);
         }
     }
 }

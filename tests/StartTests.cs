@@ -1,6 +1,7 @@
 /*
- * The start path: terms agreement, then the title's two routes.
+ * The start path: terms agreement, then the title's two routes: level 1 or the menu.
  */
+using System.Text.RegularExpressions;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -13,13 +14,22 @@ namespace Tests
         public void FirstStartAgreesToTheTermsAndGoesThroughLoadingToTheGame()
         {
             string dir = Play.NewDataDir();
-            string first = Play.Run(dir, "show", "call TermsUse ClickButton 0", "show", "call TermsUse ClickButton 1", "show", "wait 6", "show");
+            string first = Play.Run(dir, "show", "call TermsUse ClickButton 0", "show", "call TermsUse ClickButton 1", "show", "wait 8", "show");
             string[] shows = first.Split("scene ");
             Assert.StartsWith("TermsUse", shows[1]);
             Assert.Contains("Terms of Use", shows[1]);
             Assert.StartsWith("TermsUse", shows[2]);
             Assert.StartsWith("Title", shows[3]);
             Assert.StartsWith("Game", shows[4]);
+            // Level 1 waits for the first shot, its tutorial open.
+            Assert.Equal(40, Regex.Matches(shows[4], " #Bubble \\[").Count);
+            Assert.Equal(3, Regex.Matches(shows[4], "\\[Image,CircleCollider2D,BubbleRescue\\]").Count);
+            Assert.Matches("CatapultBubblePosition .*\\n\\s+CatapultBubble #CatapultBubble .*<bubble_red>", shows[4]);
+            Assert.Matches("ExtraBubblePosition .*\\n\\s+ExtraBubble #CatapultBubble .*<bubble_yellow>", shows[4]);
+            Assert.Contains("Text_Count [Text] \"15\"", shows[4]);
+            Assert.Contains("Text_Rescue [Text] \"x03\"", shows[4]);
+            Assert.Contains("object_tutorial(Clone)", shows[4]);
+            Assert.DoesNotContain("Exception", first);
 
             Assert.StartsWith("scene Title", Play.Run(dir, "show"));
         }

@@ -1,6 +1,6 @@
 /*
  * Stand-in for Unity's asset types: sprites, textures, audio clips and fonts. Nothing is drawn or
- * heard; a texture keeps its image bytes and reads its size from the PNG or JPEG header, a sprite
+ * heard; a texture keeps its image bytes and reads its size from the PNG header, a sprite
  * keeps its rectangle on the texture. Blank ones (as Resources hands out) are made without
  * arguments. Also the Android bridge, which only answers with defaults: the desktop player never
  * reaches it.
@@ -42,11 +42,11 @@ namespace UnityEngine
         public TextureWrapMode wrapMode { get; set; }
         public FilterMode filterMode { get; set; }
 
-        /// <summary> Takes the size of a PNG or JPEG image and keeps its bytes; other data gives false. </summary>
+        /// <summary> Takes the size of a PNG image and keeps its bytes; other data gives false. </summary>
         public bool LoadImage(byte[] data)
         {
             int w, h;
-            if (data == null || !(PngSize(data, out w, out h) || JpegSize(data, out w, out h))) return false;
+            if (data == null || !PngSize(data, out w, out h)) return false;
             width = w;
             height = h;
             mImage = (byte[])data.Clone();
@@ -77,31 +77,6 @@ namespace UnityEngine
             w = BigEndian(b, 16, 4);
             h = BigEndian(b, 20, 4);
             return true;
-        }
-
-        /// <summary> Walks the JPEG segments up to the frame header, which holds the size. </summary>
-        private static bool JpegSize(byte[] b, out int w, out int h)
-        {
-            w = h = 0;
-            if (b.Length < 4 || b[0] != 0xFF || b[1] != 0xD8) return false;
-            int i = 2;
-            while (i + 3 < b.Length)
-            {
-                if (b[i] != 0xFF) return false;
-                byte marker = b[i + 1];
-                if (marker == 0xFF) { ++i; continue; }
-                if (marker == 0x01 || (marker >= 0xD0 && marker <= 0xD7)) { i += 2; continue; }
-                bool frame = marker >= 0xC0 && marker <= 0xCF && marker != 0xC4 && marker != 0xC8 && marker != 0xCC;
-                if (frame)
-                {
-                    if (i + 8 >= b.Length) return false;
-                    h = BigEndian(b, i + 5, 2);
-                    w = BigEndian(b, i + 7, 2);
-                    return true;
-                }
-                i += 2 + BigEndian(b, i + 2, 2);
-            }
-            return false;
         }
 
         private static byte[] BlankPng(int w, int h)

@@ -27,7 +27,6 @@ namespace UnityEngine
         public void SetTrigger(string name) { mTriggers.Add(name); }
         public void ResetTrigger(string name) { mTriggers.Remove(name); }
         public void SetBool(string name, bool value) { mBools[name] = value; }
-        public bool GetBool(string name) { bool value; return mBools.TryGetValue(name, out value) && value; }
 
         public void Play(string stateName) { Play(stateName, -1); }
         public void Play(string stateName, int layer) { mState = stateName; }

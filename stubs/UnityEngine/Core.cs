@@ -186,10 +186,6 @@ namespace UnityEngine
             return null;
         }
         public T GetComponent<T>() { return (T)(object)GetComponent(typeof(T)); }
-        public Component GetComponent(string type)
-        {
-            return mComponents.FirstOrDefault(c => IsAlive(c) && c.GetType().Name == type);
-        }
         public T[] GetComponents<T>() { return mComponents.Where(c => IsAlive(c) && c is T).Cast<T>().ToArray(); }
         public T[] GetComponentsInChildren<T>() { return GetComponentsInChildren<T>(false); }
         public T[] GetComponentsInChildren<T>(bool includeInactive)
@@ -402,7 +398,6 @@ namespace UnityEngine
 
 
         public void Rotate(Vector3 eulers) { mLocalRotation = mLocalRotation * Quaternion.Euler(eulers); }
-        public void Rotate(float x, float y, float z) { Rotate(new Vector3(x, y, z)); }
         public void Rotate(Vector3 axis, float angle) { mLocalRotation = mLocalRotation * Quaternion.AngleAxis(angle, axis); }
 
         /// <summary> Finds a child by name or by a path of names below this transform, inactive ones included. </summary>

@@ -209,44 +209,6 @@ namespace UnityEngine
             return Euler(euler.x, euler.y, euler.z);
         }
 
-        // The angles Euler would take to give this rotation, each in [0, 360).
-        public Vector3 eulerAngles
-        {
-            get
-            {
-                double qx = x, qy = y, qz = z, qw = w;
-                double m00 = 1.0 - 2.0 * (qy * qy + qz * qz);
-                double m01 = 2.0 * (qx * qy - qw * qz);
-                double m02 = 2.0 * (qx * qz + qw * qy);
-                double m10 = 2.0 * (qx * qy + qw * qz);
-                double m11 = 1.0 - 2.0 * (qx * qx + qz * qz);
-                double m12 = 2.0 * (qy * qz - qw * qx);
-                double m22 = 1.0 - 2.0 * (qx * qx + qy * qy);
-                double cx = Math.Sqrt(m02 * m02 + m22 * m22);
-                double ax = Math.Atan2(-m12, cx), ay, az;
-                if (cx > 1e-3)
-                {
-                    ay = Math.Atan2(m02, m22);
-                    az = Math.Atan2(m10, m11);
-                }
-                else
-                {
-                    // Looking straight up or down: y and z turn about the same axis, so z is 0.
-                    ay = m12 < 0 ? Math.Atan2(m01, m00) : Math.Atan2(-m01, m00);
-                    az = 0.0;
-                }
-                return new Vector3(Degrees(ax), Degrees(ay), Degrees(az));
-            }
-        }
-
-        static float Degrees(double radians)
-        {
-            double d = radians * (180.0 / Math.PI) % 360.0;
-            if (d < 0) d += 360.0;
-            float f = (float)d;
-            return f >= 360f ? 0f : f;
-        }
-
         public static Quaternion operator *(Quaternion a, Quaternion b)
         {
             return new Quaternion(

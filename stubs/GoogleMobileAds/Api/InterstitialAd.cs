@@ -18,7 +18,6 @@ namespace GoogleMobileAds.Api
 
         public event EventHandler<EventArgs> OnAdLoaded;
         public event EventHandler<AdFailedToLoadEventArgs> OnAdFailedToLoad;
-        public event EventHandler<EventArgs> OnAdOpening;
         public event EventHandler<EventArgs> OnAdClosed;
 
         public void LoadAd(AdRequest request)
@@ -43,7 +42,6 @@ namespace GoogleMobileAds.Api
             if (!IsLoaded()) return;
             mLoaded = false;
             UnityEngine.Debug.Log("[Ad] AdMob interstitial shown");
-            if (OnAdOpening != null) OnAdOpening(this, EventArgs.Empty);
             if (OnAdClosed != null) OnAdClosed(this, EventArgs.Empty);
         }
 
