@@ -45,6 +45,7 @@ namespace Host
         {
             Camera();
             UI("Title", Canvas(), typeof(Title));
+            Add("AdsMgr", null, typeof(AdsMgr));
         }
 
         private static void LoadingScene()

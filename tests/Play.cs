@@ -62,6 +62,8 @@ namespace Tests
                 PlayerLoop.RegisterScene("Blank", () => { });
                 try
                 {
+                    // The title starts what the game keeps across scenes (the ads among them).
+                    PlayerLoop.LoadNow("Title");
                     PlayerLoop.LoadNow("Game");
                     GameHost host = new GameHost(TextWriter.Null);
                     host.Wait(5);

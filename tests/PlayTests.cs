@@ -141,6 +141,55 @@ namespace Tests
         }
 
         [Fact]
+        public void AFreeVideoContinuesOnlyOnceAndTheGameOverPopupRetriesTheLevel()
+        {
+            Play.InGame(29, host =>
+            {
+                int gold = User.GOLD;
+                Shoot(host, 60, 560);
+                Shoot(host, 360, 900, 4f);
+                host.Run("call PopupContinue(Clone) ClickFree");
+                host.Wait(2);
+                Assert.Equal(GameManager.GameState.Ready, GameManager.GetGameState());
+                Assert.Equal(gold, User.GOLD);
+                Assert.Contains("Text_Count [Text] \"05\"", host.Show("Img_Count"));
+
+                for (int i = 0; i < 5; ++i) Shoot(host, 360, 900);
+                host.Wait(2);
+                host.Run("call PopupContinue(Clone) ClickFree");
+                host.Wait(2);
+                Assert.Equal(GameManager.GameState.GameOver, GameManager.GetGameState());
+                Assert.Contains("mFreeLock", host.Show("PopupContinue(Clone)"));
+                host.Run("back");
+                host.Wait(3);
+                host.Run("call PopupGameOver(Clone) ClickRetry");
+                host.Wait(5);
+                Assert.Equal(GameManager.GameState.Ready, GameManager.GetGameState());
+                Assert.Contains("Text_Count [Text] \"02\"", host.Show("Img_Count"));
+                Assert.Equal(29, PlayerPrefs.GetInt("OpenLevel"));
+            });
+        }
+
+        [Fact]
+        public void TheItemShopsPurchaseIsRefusedAndItsFreeVideoArmsTheBoost()
+        {
+            Play.InGame(29, host =>
+            {
+                Item.SetCnt(Item.eItem.ITEM1, 0);
+                host.Run("call -Manager ButtonItem0");
+                host.Run("call PopupItemShop(Clone) ClickBuy");
+                host.Wait(1);
+                Assert.Contains("mTextItemName [Text] \"Super Guide\"", host.Show("PopupItemShop(Clone)"));
+                Assert.False(PlayerManager.Instance.GetItemSuperGuide());
+                host.Run("call PopupItemShop(Clone) ClickFree");
+                host.Wait(3);
+                Assert.Contains("no active object", host.Show("PopupItemShop(Clone)"));
+                Assert.True(PlayerManager.Instance.GetItemSuperGuide());
+                Assert.Equal(0, Item.GetCnt(Item.eItem.ITEM1));
+            });
+        }
+
+        [Fact]
         public void PauseOpensFromTheButtonTheBackKeyAndTheBackgroundAndExitsToTheMenu()
         {
             string dir = Play.NewDataDir();
