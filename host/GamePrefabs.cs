@@ -84,7 +84,7 @@ namespace Host
             Effect("ef_shellbox_bonus", e => UI("Text_Score3", UI("Text_WhaleScore", e), typeof(Text)), typeof(Animator));
 
             // A rescued baby shark swims about the map; a jellyfish drifts across and gives moves when a shot touches it.
-            Resources.RegisterPrefab("Prefabs/character/cha_baby", () => UI("cha_baby", null, typeof(Image), typeof(Animator), typeof(SharkBaby)));
+            Resources.RegisterPrefab("Prefabs/character/cha_baby", () => UI("cha_baby", null, typeof(Image), typeof(Animator), typeof(SharkBaby)).NoTouch());
             Resources.RegisterPrefab("Prefabs/character/jellyfish", () =>
             {
                 GameObject jelly = UI("jellyfish", null, typeof(CircleCollider2D), typeof(Jellyfish)).Tag("JellyFish");
@@ -95,13 +95,13 @@ namespace Host
             });
 
             Resources.RegisterPrefab(ShellBoxTouch, () => UI("TouchButton", null, typeof(Image), typeof(Button)));
-            Resources.RegisterPrefab("Prefabs/Ingame/tutorial_touch", () => UI("tutorial_touch", null, typeof(Image), typeof(TutorialArrow)));
+            Resources.RegisterPrefab("Prefabs/Ingame/tutorial_touch", () => UI("tutorial_touch", null, typeof(Image), typeof(TutorialArrow)).NoTouch());
             Resources.RegisterPrefab("Prefabs/Ingame/object_tutorial", () =>
             {
                 GameObject box = UI("object_tutorial", null, typeof(Image));
                 UI("text", box, typeof(Text));
                 UI("tutorial_arrow", box, typeof(Image));
-                return box;
+                return box.NoTouch();
             });
         }
 
@@ -111,7 +111,7 @@ namespace Host
             {
                 GameObject effect = UI(name, null, components);
                 parts(effect);
-                return effect;
+                return effect.NoTouch();
             });
         }
 
@@ -127,7 +127,7 @@ namespace Host
             {
                 GameObject bubble = MakeBubble<T>("Bubble", (BubbleType)code, color, art);
                 if (parts != null) parts(bubble);
-                return bubble;
+                return bubble.NoTouch();
             });
         }
 

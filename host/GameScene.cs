@@ -70,6 +70,8 @@ namespace Host
             GameObject shark = UI("cha_shark", character);
             UI("body", shark, typeof(Image));
             UI("fin", shark, typeof(Image));
+            // A press anywhere on the map aims: nothing on it takes touches.
+            map.NoTouch();
         }
 
         /// <summary> The catapult: the loaded bubble's place, the two extra places, the swap curve's bends, the guide dots and the cannon. </summary>
