@@ -93,6 +93,8 @@ namespace Host
             Resources.RegisterPrefab("Prefabs/Menu/" + name, () =>
             {
                 GameObject popup = UI(name, null, typeof(T));
+                // A full-screen background takes the touches under the popup.
+                UI("BG", popup, typeof(Image)).GetComponent<RectTransform>().sizeDelta = new Vector2(720f, 1280f);
                 if (build != null) build(popup);
                 return popup;
             });
