@@ -119,6 +119,20 @@ namespace Tests
         }
 
         [Fact]
+        public void APressOnThePausePopupDoesNotShootTheSamePressAfterResumeDoes()
+        {
+            Play.InGame(29, host =>
+            {
+                host.Run("call -Manager ButtonPause");
+                Shoot(host, 584, 970);
+                Assert.Equal(2, PlayerManager.Instance.GetShowCount());
+                host.Run("call PopupPause(Clone) ClickResume");
+                Shoot(host, 584, 970);
+                Assert.Equal(1, PlayerManager.Instance.GetShowCount());
+            });
+        }
+
+        [Fact]
         public void GuideBouncesOffTheWallAPointTooLowOrTooCloseDoesNotShootAndAShotSnapsToTheNearestFreeCell()
         {
             Play.InGame(29, host =>

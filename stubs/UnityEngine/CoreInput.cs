@@ -3,6 +3,7 @@
  * one fixed orthographic camera maps the 720x1280 screen to the world.
  */
 using System.Collections.Generic;
+using UnityEngine.UI;
 
 namespace UnityEngine
 {
@@ -87,12 +88,25 @@ namespace UnityEngine
 
 namespace UnityEngine.EventSystems
 {
-    /// <summary> Nothing is drawn, so no pointer is ever over a UI object. </summary>
+    /// <summary> The pointer is over a UI object when it falls in the rectangle of an active graphic that takes touches. </summary>
     public class EventSystem : Behaviour
     {
         private static readonly EventSystem sCurrent = new EventSystem();
         public static EventSystem current { get { return sCurrent; } }
-        public bool IsPointerOverGameObject() { return false; }
-        public bool IsPointerOverGameObject(int pointerId) { return false; }
+
+        public bool IsPointerOverGameObject()
+        {
+            Vector3 world = Camera.main.ScreenToWorldPoint(Input.mousePosition);
+            foreach (Graphic g in Object.FindObjectsOfType<Graphic>())
+            {
+                RectTransform rt = g.GetComponent<RectTransform>();
+                if (!g.enabled || !g.raycastTarget || rt == null) continue;
+                Vector3 p = rt.InverseTransformPoint(world);
+                Rect r = rt.rect;
+                if (p.x >= r.x && p.x <= r.x + r.width && p.y >= r.y && p.y <= r.y + r.height) return true;
+            }
+            return false;
+        }
+        public bool IsPointerOverGameObject(int pointerId) { return IsPointerOverGameObject(); }
     }
 }
