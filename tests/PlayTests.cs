@@ -179,6 +179,11 @@ namespace Tests
             Assert.Equal(1, Stage.GetStarByScore(1, 1000));
             Assert.Equal(2, Stage.GetStarByScore(1, 2999));
             Assert.Equal(3, Stage.GetStarByScore(1, 3000));
+            // The last stage reads its own row, as the bar and the background do.
+            Assert.Equal(4100, Stage.GetStageStarScore(500, 0));
+            Assert.Equal(12300, Stage.GetStageStarScore(500, 2));
+            Assert.Equal(9, Stage.GetStageBG(500));
+            Assert.Equal(2, Stage.GetStageBGM(500));
         }
     }
 }

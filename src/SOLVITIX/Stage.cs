@@ -142,8 +142,8 @@ namespace SOLVITIX {
 
     public static int GetStageBG(int _nIndex) {
       int nIndex          = _nIndex;
-      // Only stages 1 to MAX_CNT - 1 are looked up; any other value returns 0.
-      if(nIndex <= 0 || nIndex >= MAX_CNT) {
+      // Only stages 1 to MAX_CNT are looked up; any other value returns 0.
+      if(nIndex <= 0 || nIndex > MAX_CNT) {
         return 0;
       }
 
@@ -152,7 +152,7 @@ namespace SOLVITIX {
 
     public static int GetStageBGM(int _nIndex) {
       int nIndex          = _nIndex;
-      if(nIndex <= 0 || nIndex >= MAX_CNT) {
+      if(nIndex <= 0 || nIndex > MAX_CNT) {
         return 0;
       }
 
@@ -163,7 +163,7 @@ namespace SOLVITIX {
       int nIndex          = _nIndex;
       // _nStar is 0-based: 0 gives STAR1_SCORE, 1 gives STAR2_SCORE, and any other value gives
       // STAR3_SCORE. A stage out of range returns _nStar itself.
-      if(nIndex <= 0 || nIndex >= MAX_CNT) {
+      if(nIndex <= 0 || nIndex > MAX_CNT) {
         return _nStar;
       }
 
