@@ -1,7 +1,7 @@
 /*
  * The special bubbles, the skills, swap, the boosts and the tutorial, played from the menu by a
- * player who has cleared the stages before the one that holds each of them; the plain anchor and
- * the jellyfish on test levels; and the rules they rest on.
+ * player who has cleared the stages before the one that holds each of them; the jellyfish on a test
+ * level; and the rules they rest on.
  */
 using System;
 using System.IO;
@@ -251,14 +251,11 @@ namespace Tests
         [Fact]
         public void APlainAnchorTakesAnyShotAndLetsItsIslandFall()
         {
-            Play.InGame(21, host =>
-            {
-                Assert.Equal(3, PlayerManager.Instance.GetRescueCount());
-                foreach (string c in Shot(328, 746)) host.Run(c);
-                Assert.Equal(GameManager.GameState.Ready, GameManager.GetGameState());
-                Assert.True(Play.At(5, 4) == null && Play.At(6, 5) == null && Play.At(7, 4) == null);
-                Assert.Equal(2, PlayerManager.Instance.GetRescueCount());
-            });
+            // The red shot is taken by the plain anchor, and the purple island with its rescue falls.
+            string[] shows = AtStage(Player(14), 14, Cmds(Shot(648, 746), "show -Map", "show -TopUI"));
+            Assert.DoesNotContain("<bubble_anchor>", shows[1]);
+            Assert.DoesNotContain("<bubble_purple>", shows[1]);
+            Assert.Contains("Text_Rescue [Text] \"x05\"", shows[2]);
         }
 
         [Fact]
