@@ -142,17 +142,34 @@ namespace Tests
         }
 
         [Fact]
+        public void ASkillTutorialFillsTheGaugeByAShotFirstSoTheSkillLoadsForNoGold()
+        {
+            // Stage 7: a shot away from the yellows is not taken; the one at them fills the eel's gauge.
+            string dir = Player(7, gold: 0);
+            string[] shows = AtStage(dir, 7, Cmds(Shot(200, 900, 1), "show Img_Count", Shot(296, 970, 5), "show -TutorialBoxUI",
+                "call -Manager ButtonSkill1", "wait 1", "show -Catapult", "show PopupSkillCharge(Clone)", Shot(360, 900, 6), "show -TutorialBoxUI", "show Img_Count"));
+            Assert.Contains("Text_Count [Text] \"16\"", shows[1]);
+            Assert.Contains("\"The eel is ready!", shows[2]);
+            Assert.Matches("CatapultBubble .*\\n\\s+SkillBubble10100", shows[3]);
+            Assert.Contains("no active object", shows[4]);
+            Assert.DoesNotContain("object_tutorial", shows[5]);
+            Assert.Contains("Text_Count [Text] \"14\"", shows[6]);
+            Assert.Contains("\\\"gold\\\":0,", File.ReadAllText(Path.Combine(dir, "PlayerPrefs.json")));
+        }
+
+        [Fact]
         public void TutorialTableGivesAFileToEachTutorialStageAndEachFileItsStepsAndEvent()
         {
-            int[] stages = { 1, 2, 3, 4, 6, 7, 8, 9, 10, 11, 12, 13 };
-            for (int i = 0; i < stages.Length; ++i) Assert.Equal(i + 1, Tutorial.GetTutorialXMLID(stages[i], 0));
+            int[] stages = { 1, 2, 3, 4, 6, 7, 8, 9, 10, 11, 12, 13, 7, 8, 9 };
+            int[] moves = { 0, 0, 0, 0, 0, 1, 1, 1, 0, 0, 0, 0, 0, 0, 0 };
+            for (int i = 0; i < stages.Length; ++i) Assert.Equal(i + 1, Tutorial.GetTutorialXMLID(stages[i], moves[i]));
             Assert.Equal(0, Tutorial.GetTutorialXMLID(5, 0));
             Assert.Equal(0, Tutorial.GetTutorialXMLID(14, 0));
             Assert.Equal(0, Tutorial.GetTutorialXMLID(1, 1));
 
             XmlSerializer serializer = new XmlSerializer(typeof(TutorialDatas));
-            string[] events = new string[12];
-            for (int id = 1; id <= 12; ++id)
+            string[] events = new string[15];
+            for (int id = 1; id <= 15; ++id)
             {
                 TutorialDatas data = (TutorialDatas)serializer.Deserialize(new StringReader(Resources.Load<TextAsset>("Parameters/Tutorial/" + id).text));
                 Assert.NotEmpty(data.Talks);
@@ -160,7 +177,7 @@ namespace Tests
                 events[id - 1] = (data.Swap ? "swap" : "") + (data.Skill0 ? "red" : "") + (data.Skill1 ? "yellow" : "") + (data.Skill2 ? "green" : "")
                     + (data.Skill3 ? "blue" : "") + (data.Item0 ? "guide" : "") + (data.Item1 ? "extra" : "") + (data.Item2 ? "whale" : "");
             }
-            Assert.Equal(new[] { "", "swap", "", "", "red", "yellow", "green", "blue", "", "guide", "extra", "whale" }, events);
+            Assert.Equal(new[] { "", "swap", "", "", "red", "yellow", "green", "blue", "", "guide", "extra", "whale", "", "", "" }, events);
         }
 
         [Fact]
