@@ -1,6 +1,6 @@
 /*
  * The menu and its popups, played by a returning player: stage select, today's gift, options, gold
- * shop, the activity indicator and toasts, and the back key with the exit popup.
+ * shop, the activity indicator and toasts, the back key with the exit popup, and interstitials.
  */
 using System.IO;
 using System.Linq;

@@ -1,6 +1,7 @@
 /*
  * Playing a level with the mouse: aim, shoot and snap, pop and drop, clear with the bonus and the
- * shell box gift, run out of moves and continue, pause. Test levels 10028 (two rescues: a red group
+ * shell box gift and what it reports, run out of moves and continue for gold or a video, retry, the
+ * item shop, pause, and a touch on a popup. Test levels 10028 (two rescues: a red group
  * with two blues hanging from it, and a blue group) and 10029 (two moves) keep each run short.
  */
 using System;

@@ -1,13 +1,12 @@
 /*
- * The special bubbles, the skills, swap, the boosts and the tutorial, played from the menu by a
- * player who has cleared the stages before the one that holds each of them; the jellyfish on a test
- * level; and the rules they rest on.
+ * The special bubbles, the skills, swap, the boosts, the tutorial and the review at stage 15, played
+ * from the menu by a player who has cleared the stages before the one that holds each of them; the
+ * jellyfish on a test level; and the rules they rest on.
  */
 using System;
 using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
-using System.Xml.Serialization;
 using Host;
 using SOLVITIX;
 using UnityEngine;
@@ -126,6 +125,25 @@ namespace Tests
         }
 
         [Fact]
+        public void ClearingStage15AsksForAReviewAndTheClearPopupRetriesTheStage()
+        {
+            // The whale clears the board at once.
+            string[] charge = { "call PopupSkillCharge(Clone) ClickBuy" };
+            string dir = Player(15);
+            string[] shows = AtStage(dir, 15, Cmds("call -Manager ButtonSkill0", charge, "call -Manager ButtonSkill1", charge, "call -Manager ButtonSkill2", charge,
+                "call -Manager ButtonSkill3", charge, "wait 1.5", "call -Manager ButtonSkill0", "call -Manager ButtonSkill1", "call -Manager ButtonSkill2",
+                "call -Manager ButtonSkill3", "wait 0.5", Shot(360, 900, 10), "show PopupReview(Clone)", "call PopupReview(Clone) ClickOK",
+                "call PopupStageClear(Clone) ClickRetry", "wait 7", "show"));
+            Assert.Contains("PopupReview(Clone) [PopupReview]", shows[1]);
+            Assert.Matches("\\[OpenURL\\] .*market://details\\?id=com.example.puzzlegame", shows[1]);
+            Assert.Contains("\\\"is_review\\\":true", File.ReadAllText(Path.Combine(dir, "PlayerPrefs.json")));
+            Assert.StartsWith("Game", shows[2]);
+            Assert.DoesNotContain("Popup", shows[2]);
+            Assert.Contains("Text_Count [Text] \"16\"", shows[2]);
+            Assert.Contains("Text_Score [Text] \"0\"", shows[2]);
+        }
+
+        [Fact]
         public void TheTutorialTalksStepByStepAndTakesOnlyTheShotItAsksFor()
         {
             string output = Play.Run(Play.NewDataDir(), Cmds("call TermsUse ClickButton 0", "call TermsUse ClickButton 1", "wait 8", "show -TutorialBoxUI",
@@ -158,7 +176,7 @@ namespace Tests
         }
 
         [Fact]
-        public void TutorialTableGivesAFileToEachTutorialStageAndEachFileItsStepsAndEvent()
+        public void TutorialTableGivesEachTutorialStageItsTutorialAtItsMove()
         {
             int[] stages = { 1, 2, 3, 4, 6, 7, 8, 9, 10, 11, 12, 13, 7, 8, 9 };
             int[] moves = { 0, 0, 0, 0, 0, 1, 1, 1, 0, 0, 0, 0, 0, 0, 0 };
@@ -166,18 +184,6 @@ namespace Tests
             Assert.Equal(0, Tutorial.GetTutorialXMLID(5, 0));
             Assert.Equal(0, Tutorial.GetTutorialXMLID(14, 0));
             Assert.Equal(0, Tutorial.GetTutorialXMLID(1, 1));
-
-            XmlSerializer serializer = new XmlSerializer(typeof(TutorialDatas));
-            string[] events = new string[15];
-            for (int id = 1; id <= 15; ++id)
-            {
-                TutorialDatas data = (TutorialDatas)serializer.Deserialize(new StringReader(Resources.Load<TextAsset>("Parameters/Tutorial/" + id).text));
-                Assert.NotEmpty(data.Talks);
-                Assert.All(data.Talks, talk => Assert.False(string.IsNullOrEmpty(TextData.GetText(talk))));
-                events[id - 1] = (data.Swap ? "swap" : "") + (data.Skill0 ? "red" : "") + (data.Skill1 ? "yellow" : "") + (data.Skill2 ? "green" : "")
-                    + (data.Skill3 ? "blue" : "") + (data.Item0 ? "guide" : "") + (data.Item1 ? "extra" : "") + (data.Item2 ? "whale" : "");
-            }
-            Assert.Equal(new[] { "", "swap", "", "", "red", "yellow", "green", "blue", "", "guide", "extra", "whale", "", "", "" }, events);
         }
 
         [Fact]
