@@ -50,6 +50,8 @@ namespace Tests
             {
                 Shoot(host, 360, 900, 4f);
                 Shoot(host, 648, 1082, 10f);
+                // Two shots in a row popped: a combo of two, its bonus in the score below.
+                Assert.Equal(2, ComboManager.Instance.GetComboCount());
                 Assert.Contains("TouchButton(Clone)", host.Show("ShellBox"));
                 host.Run("call -Manager ButtonShellBox");
                 int gold = User.GOLD;
@@ -109,7 +111,7 @@ namespace Tests
         }
 
         [Fact]
-        public void OutOfMovesOffersAContinueForGoldThenTheResult()
+        public void OutOfMovesOffersAContinueByVideoOnceAndForGoldThenTheResult()
         {
             Play.InGame(29, host =>
             {
@@ -120,12 +122,24 @@ namespace Tests
                 string offer = host.Show("PopupContinue(Clone)");
                 Assert.Contains("mTextAddCnt [Text] \"x5\"", offer);
                 Assert.Contains("mTextCost [Text] \"100\"", offer);
+                Assert.DoesNotContain("mFreeLock", offer);
 
+                host.Run("call PopupContinue(Clone) ClickFree");
+                host.Wait(2);
+                Assert.Equal(GameManager.GameState.Ready, GameManager.GetGameState());
+                Assert.Equal(gold, User.GOLD);
+                Assert.Contains("Text_Count [Text] \"05\"", host.Show("Img_Count"));
+
+                // The video is spent: only gold continues now.
+                for (int i = 0; i < 5; ++i) Shoot(host, 360, 900);
+                host.Wait(2);
+                host.Run("call PopupContinue(Clone) ClickFree");
+                host.Wait(2);
+                Assert.Contains("mFreeLock", host.Show("PopupContinue(Clone)"));
                 host.Run("call PopupContinue(Clone) ClickContinue");
                 host.Wait(2);
                 Assert.Equal(gold - 100, User.GOLD);
                 Assert.Equal(GameManager.GameState.Ready, GameManager.GetGameState());
-                Assert.Contains("Text_Count [Text] \"05\"", host.Show("Img_Count"));
 
                 for (int i = 0; i < 5; ++i) Shoot(host, 360, 900);
                 host.Wait(2);
@@ -142,25 +156,12 @@ namespace Tests
         }
 
         [Fact]
-        public void AFreeVideoContinuesOnlyOnceAndTheGameOverPopupRetriesTheLevel()
+        public void TheGameOverPopupRetriesTheLevel()
         {
             Play.InGame(29, host =>
             {
-                int gold = User.GOLD;
                 Shoot(host, 60, 560);
                 Shoot(host, 360, 900, 4f);
-                host.Run("call PopupContinue(Clone) ClickFree");
-                host.Wait(2);
-                Assert.Equal(GameManager.GameState.Ready, GameManager.GetGameState());
-                Assert.Equal(gold, User.GOLD);
-                Assert.Contains("Text_Count [Text] \"05\"", host.Show("Img_Count"));
-
-                for (int i = 0; i < 5; ++i) Shoot(host, 360, 900);
-                host.Wait(2);
-                host.Run("call PopupContinue(Clone) ClickFree");
-                host.Wait(2);
-                Assert.Equal(GameManager.GameState.GameOver, GameManager.GetGameState());
-                Assert.Contains("mFreeLock", host.Show("PopupContinue(Clone)"));
                 host.Run("back");
                 host.Wait(3);
                 host.Run("call PopupGameOver(Clone) ClickRetry");

@@ -1,7 +1,7 @@
 /*
- * The special bubbles, the skills, swap, the boosts, the tutorial and the review at stage 15, played
- * from the menu by a player who has cleared the stages before the one that holds each of them; the
- * jellyfish on a test level; and the rules they rest on.
+ * The special bubbles, the skills, swap, the boosts, the tutorial, the review at stage 15 and what
+ * follows the last stage, played from the menu by a player who has cleared the stages before the one
+ * that holds each of them; the jellyfish on a test level; and the rules they rest on.
  */
 using System;
 using System.IO;
@@ -124,15 +124,20 @@ namespace Tests
             Assert.Contains("PopupStageClear(Clone)", shows[4]);
         }
 
+        /// <summary> Charges and arms all four skills and shoots: the whale clears the board. </summary>
+        private static string[] Whale()
+        {
+            string[] charge = { "call PopupSkillCharge(Clone) ClickBuy" };
+            return Cmds("call -Manager ButtonSkill0", charge, "call -Manager ButtonSkill1", charge, "call -Manager ButtonSkill2", charge,
+                "call -Manager ButtonSkill3", charge, "wait 1.5", "call -Manager ButtonSkill0", "call -Manager ButtonSkill1", "call -Manager ButtonSkill2",
+                "call -Manager ButtonSkill3", "wait 0.5", Shot(360, 900, 10));
+        }
+
         [Fact]
         public void ClearingStage15AsksForAReviewAndTheClearPopupRetriesTheStage()
         {
-            // The whale clears the board at once.
-            string[] charge = { "call PopupSkillCharge(Clone) ClickBuy" };
             string dir = Player(15);
-            string[] shows = AtStage(dir, 15, Cmds("call -Manager ButtonSkill0", charge, "call -Manager ButtonSkill1", charge, "call -Manager ButtonSkill2", charge,
-                "call -Manager ButtonSkill3", charge, "wait 1.5", "call -Manager ButtonSkill0", "call -Manager ButtonSkill1", "call -Manager ButtonSkill2",
-                "call -Manager ButtonSkill3", "wait 0.5", Shot(360, 900, 10), "show PopupReview(Clone)", "call PopupReview(Clone) ClickOK",
+            string[] shows = AtStage(dir, 15, Cmds(Whale(), "show PopupReview(Clone)", "call PopupReview(Clone) ClickOK",
                 "call PopupStageClear(Clone) ClickRetry", "wait 7", "show"));
             Assert.Contains("PopupReview(Clone) [PopupReview]", shows[1]);
             Assert.Matches("\\[OpenURL\\] .*market://details\\?id=com.example.puzzlegame", shows[1]);
@@ -141,6 +146,16 @@ namespace Tests
             Assert.DoesNotContain("Popup", shows[2]);
             Assert.Contains("Text_Count [Text] \"16\"", shows[2]);
             Assert.Contains("Text_Score [Text] \"0\"", shows[2]);
+        }
+
+        [Fact]
+        public void AfterTheLastStageNextSaysComingSoonAndItsOKGoesToTheMenu()
+        {
+            string[] shows = AtStage(Player(Stage.MAX_CNT), Stage.MAX_CNT, Cmds(Whale(), "call PopupStageClear(Clone) ClickNext",
+                "show PopupComingSoon(Clone)", "back", "show PopupComingSoon(Clone)", "call PopupComingSoon(Clone) ClickOK", "wait 3", "show"));
+            Assert.Contains("PopupComingSoon(Clone) [PopupComingSoon]", shows[1]);
+            Assert.Contains("PopupComingSoon(Clone) [PopupComingSoon]", shows[2]);
+            Assert.StartsWith("Menu", shows[3]);
         }
 
         [Fact]
