@@ -37,6 +37,13 @@ namespace Tests
             return output.Split("scene ");
         }
 
+        /// <summary> Opens stage 4 from the menu and leaves it through the pause popup, count times; each return ends with a `show Menu`. </summary>
+        private static string[] Returns(int count)
+        {
+            string[] round = { "call Menu ClickStage 4", "wait 8", "call -Manager ButtonPause", "call PopupPause(Clone) ClickExit", "wait 3", "show Menu" };
+            return Enumerable.Repeat(round, count).SelectMany(r => r).ToArray();
+        }
+
         private static string Prefs(string dir)
         {
             return File.ReadAllText(Path.Combine(dir, "PlayerPrefs.json")).Replace("\\\"", "\"");
@@ -51,8 +58,7 @@ namespace Tests
         public void EveryFewReturnsToTheMenuShowAnInterstitial()
         {
             string dir = ReturningPlayer();
-            string[] round = { "call Menu ClickStage 4", "wait 8", "call -Manager ButtonPause", "call PopupPause(Clone) ClickExit", "wait 3", "show Menu" };
-            string output = string.Join("scene ", AtMenu(dir, round.Concat(round).Concat(round).ToArray()));
+            string output = string.Join("scene ", AtMenu(dir, Returns(3)));
             int ad = output.IndexOf("[Ad] Vungle");
             Assert.Equal(1, Regex.Matches(output, "\\[Ad\\] ").Count);
             Assert.Equal(2, Regex.Matches(output.Substring(0, ad), "scene Menu").Count);
@@ -64,18 +70,17 @@ namespace Tests
             using (ServerProcess server = new ServerProcess())
             {
                 server.Put("config.json", "{\"result\":200,\"adshowplaycount\":2,\"mediationArray\":[\"admob\",\"vungle\"],\"androbannerad\":[]}");
-                System.Environment.SetEnvironmentVariable("GAME_HOSTS", "rewards.example=" + server.Address);
+                OnlineTests.Hosts(server.Address);
                 try
                 {
-                    string[] round = { "call Menu ClickStage 4", "wait 8", "call -Manager ButtonPause", "call PopupPause(Clone) ClickExit", "wait 3", "show Menu" };
-                    string[] shows = AtMenu(ReturningPlayer(), round.Concat(round).Concat(round).Concat(round).ToArray());
+                            string[] shows = AtMenu(ReturningPlayer(), Returns(4));
                     // What a return logs comes before its show: the ads come with returns 2 and 4.
                     Assert.Equal(new[] { 0, 1, 0, 1, 0 }, shows.Select(s => Regex.Matches(s, "\\[Ad\\] AdMob interstitial shown").Count));
                     Assert.Equal(2, Regex.Matches(string.Join("", shows), "\\[Ad\\] ").Count);
                 }
                 finally
                 {
-                    System.Environment.SetEnvironmentVariable("GAME_HOSTS", null);
+                    OnlineTests.Hosts(null);
                 }
             }
         }

@@ -26,7 +26,7 @@ namespace Tests
             return done();
         }
 
-        private static void Hosts(string address)
+        internal static void Hosts(string address)
         {
             Environment.SetEnvironmentVariable("GAME_HOSTS", address == null ? null : "rewards.example=" + address + ",docs.google.com=" + address);
         }

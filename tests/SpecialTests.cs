@@ -48,6 +48,15 @@ namespace Tests
             return new[] { "press " + x + " " + y, "release " + x + " " + y, "wait " + wait };
         }
 
+        /// <summary> Charges and arms all four skills: the next shot brings the whale, which clears the board. </summary>
+        private static string[] Whale()
+        {
+            string[] charge = { "call PopupSkillCharge(Clone) ClickBuy" };
+            return Cmds("call -Manager ButtonSkill0", charge, "call -Manager ButtonSkill1", charge, "call -Manager ButtonSkill2", charge,
+                "call -Manager ButtonSkill3", charge, "wait 1.5", "call -Manager ButtonSkill0", "call -Manager ButtonSkill1", "call -Manager ButtonSkill2",
+                "call -Manager ButtonSkill3", "wait 0.5");
+        }
+
         private static string[] Cmds(params object[] parts)
         {
             return parts.SelectMany(p => p as string[] ?? new[] { (string)p }).ToArray();
@@ -112,9 +121,7 @@ namespace Tests
             string[] charge = { "call PopupSkillCharge(Clone) ClickBuy" };
             string[] shows = AtStage(Player(14), 14, Cmds("call -Manager ButtonSkill0", charge, "call -Manager ButtonSkill1", charge, "wait 1.5",
                 "call -Manager ButtonSkill0", "call -Manager ButtonSkill1", "wait 0.5", "show -Catapult", Shot(360, 900, 0.9f), "show -SkillEffectUI", "wait 4",
-                "call -Manager ButtonSkill0", charge, "call -Manager ButtonSkill1", charge, "call -Manager ButtonSkill2", charge, "call -Manager ButtonSkill3", charge,
-                "wait 1.5", "call -Manager ButtonSkill0", "call -Manager ButtonSkill1", "call -Manager ButtonSkill2", "call -Manager ButtonSkill3", "wait 0.5",
-                "show -Catapult", Shot(360, 900, 10), "show"));
+                Whale(), "show -Catapult", Shot(360, 900, 10), "show"));
             Assert.Contains("SkillBubble11100(Clone)", shows[1]);
             // Red and yellow: the eel runs along the row and a puffer bursts at every other bubble.
             Assert.Contains("skill_eel_move(Clone)", shows[2]);
@@ -124,20 +131,12 @@ namespace Tests
             Assert.Contains("PopupStageClear(Clone)", shows[4]);
         }
 
-        /// <summary> Charges and arms all four skills and shoots: the whale clears the board. </summary>
-        private static string[] Whale()
-        {
-            string[] charge = { "call PopupSkillCharge(Clone) ClickBuy" };
-            return Cmds("call -Manager ButtonSkill0", charge, "call -Manager ButtonSkill1", charge, "call -Manager ButtonSkill2", charge,
-                "call -Manager ButtonSkill3", charge, "wait 1.5", "call -Manager ButtonSkill0", "call -Manager ButtonSkill1", "call -Manager ButtonSkill2",
-                "call -Manager ButtonSkill3", "wait 0.5", Shot(360, 900, 10));
-        }
 
         [Fact]
         public void ClearingStage15AsksForAReviewAndTheClearPopupRetriesTheStage()
         {
             string dir = Player(15);
-            string[] shows = AtStage(dir, 15, Cmds(Whale(), "show PopupReview(Clone)", "call PopupReview(Clone) ClickOK",
+            string[] shows = AtStage(dir, 15, Cmds(Whale(), Shot(360, 900, 10), "show PopupReview(Clone)", "call PopupReview(Clone) ClickOK",
                 "call PopupStageClear(Clone) ClickRetry", "wait 7", "show"));
             Assert.Contains("PopupReview(Clone) [PopupReview]", shows[1]);
             Assert.Matches("\\[OpenURL\\] .*market://details\\?id=com.example.puzzlegame", shows[1]);
@@ -151,7 +150,7 @@ namespace Tests
         [Fact]
         public void AfterTheLastStageNextSaysComingSoonAndItsOKGoesToTheMenu()
         {
-            string[] shows = AtStage(Player(Stage.MAX_CNT), Stage.MAX_CNT, Cmds(Whale(), "call PopupStageClear(Clone) ClickNext",
+            string[] shows = AtStage(Player(Stage.MAX_CNT), Stage.MAX_CNT, Cmds(Whale(), Shot(360, 900, 10), "call PopupStageClear(Clone) ClickNext",
                 "show PopupComingSoon(Clone)", "back", "show PopupComingSoon(Clone)", "call PopupComingSoon(Clone) ClickOK", "wait 3", "show"));
             Assert.Contains("PopupComingSoon(Clone) [PopupComingSoon]", shows[1]);
             Assert.Contains("PopupComingSoon(Clone) [PopupComingSoon]", shows[2]);
