@@ -126,6 +126,7 @@ public class Bubble : MonoBehaviour
 					float fDistance_	= Vector3.Distance(this.transform.position, collisionTarget_.transform.position);
 					if ((BubbleLastCollision == null) || (fMostBubbleDistance_ > fDistance_))
 					{
+						fMostBubbleDistance_ = fDistance_;
 						BubbleLastCollision	= collisionTarget_.collider.gameObject.GetComponent<Bubble>();
 						
 						//이동중인 버블의 위치에 가장 근접한 빈공간 Box를 검색

@@ -19,7 +19,7 @@ public class BubbleDataTable : MonoBehaviour
 
     public static bool IsInstance()
     {
-        return (s_Instance) ? false : true;
+        return (s_Instance) ? true : false;
     }
 
     void Awake()

@@ -49,7 +49,7 @@ public class BubbleManager : MonoBehaviour
 
     public static bool IsInstance()
     {
-        if (s_Instance != null)
+        if (s_Instance == null)
             return false;
 
         return true;
@@ -878,8 +878,8 @@ public class BubbleManager : MonoBehaviour
             BubbleType _Type = listBoxGrid[_nRow * nMaxCol + _nCol].GetBubbleLink().GetBubbleType();
 
             if (_Type != BubbleType.Anchor
-                || (int)_Type < (int)BubbleType.Anchor
-                || (int)_Type > (int)BubbleType.AnchorPurple)
+                && ((int)_Type < (int)BubbleType.Anchor
+                || (int)_Type > (int)BubbleType.AnchorPurple))
             {
                 CheckAnchors(_nRow, _nCol);
             }

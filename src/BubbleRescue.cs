@@ -70,7 +70,7 @@ public class BubbleRescue : Bubble
 		Destroy(myCollider);
 
 		ScoreManager.Instance.AddScoreObject(ScoreManager.Instance.IncreaseScore(_PopType), transform.position);
-		if (GetRescuePopCount() == 0)
+		if (_PopType == BubblePopType.ObjectPop && GetRescuePopCount() == 0)
 		{
 			PlaySoundRescuePop();
 		}

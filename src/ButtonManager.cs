@@ -18,7 +18,7 @@ public class ButtonManager : MonoBehaviour
     
     static public bool IsInstance()
     {
-        if (s_Instance)
+        if (!s_Instance)
             return false;
         
         return true;

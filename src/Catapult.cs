@@ -17,7 +17,7 @@ public class Catapult : MonoBehaviour {
 
 		static public bool IsInstance()
 		{
-				if (!s_Instance)
+				if (s_Instance)
 				{
 						return true;
 				}
@@ -281,7 +281,7 @@ public class Catapult : MonoBehaviour {
 
 						//생성버블 위치 1번째
 						listLinePos.Add(vCatapultBubblePosition);
-						MakeLineCheckPoint((Vector2)vCatapultBubblePosition, vDir, 0);
+						MakeLineCheckPoint((Vector2)vCatapultBubblePosition, vGuideDir, 0);
 				}
 		}
 

@@ -16,7 +16,7 @@ public class CharacterManager : MonoBehaviour
 
     public static bool IsInstance()
     {
-        return s_Instance ? false : true;
+        return s_Instance ? true : false;
     }
 
     void Awake()

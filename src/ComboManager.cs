@@ -39,7 +39,7 @@ public class ComboManager : MonoBehaviour
 
     public static bool IsInstance()
     {
-        return s_Instance ? false : true;
+        return s_Instance ? true : false;
     }
 
     public void InitInstance()

@@ -166,7 +166,7 @@ public class GameManager : MonoBehaviour
     {
         Application.targetFrameRate = 60;
 
-        float ratio = Screen.height / Screen.width;
+        float ratio = (float)Screen.height / Screen.width;
 
         if ((Screen.width * Screen.height) <= (720 * 1280))
         {
@@ -445,6 +445,7 @@ public class GameManager : MonoBehaviour
             PlayerManager.Instance.GetShootCount() > 0)
         {
             ChangeState(GameState.Reload);
+            return;
         }
 
         bool bShootBubble = false;

@@ -18,7 +18,7 @@ public class PlayerManager : MonoBehaviour
 
 	public static bool IsInstance()
 	{
-		return (s_Instance) ? false : true;
+		return (s_Instance) ? true : false;
 	}
 
 	// 인스턴스 초기화

@@ -17,7 +17,7 @@ public class SADataTable : MonoBehaviour
 
     public static bool IsInstance()
     {
-        return (s_Instance) ? false : true;
+        return (s_Instance) ? true : false;
     }
 
     void Awake()

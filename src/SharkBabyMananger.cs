@@ -34,7 +34,7 @@ public class SharkBabyMananger : MonoBehaviour
 
     public static bool IsInstance()
     {
-        return (s_Instance ? false : true);
+        return (s_Instance ? true : false);
     }
 
     public void InitInstance()

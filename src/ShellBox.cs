@@ -35,7 +35,7 @@ public class ShellBox : MonoBehaviour {
 
 	public static bool IsInstance()
 	{
-		return (s_Instance) ? false : true;
+		return (s_Instance) ? true : false;
 	}
 
 	public void InitInstance()

@@ -27,7 +27,7 @@ public class SkillManager : MonoBehaviour
 
     public static bool IsInstance()
     {
-        return (s_Instance ? false : true);
+        return (s_Instance ? true : false);
     }
 
     public void InitInstance()

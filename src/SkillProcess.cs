@@ -31,7 +31,7 @@ public class SkillProcess : MonoBehaviour {
         }
     }
     public static bool IsInstance() {
-        return (s_Instance) ? false : true;
+        return (s_Instance) ? true : false;
     }
     public void InitInstance() {
         if (s_Instance == null) {

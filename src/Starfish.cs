@@ -76,6 +76,11 @@ public class Starfish : MonoBehaviour
 		float fTime_ = 0f;
 		int nFrame_ = 0;
 		Sprite SprImage_ = sprChunk_.GetAnimationFrame(nFrame_);
+		if (SprImage_ != null)
+		{
+			_Image.sprite = SprImage_;
+			_Image.SetNativeSize();
+		}
 		while (SprImage_ != null)
 		{
 			fTime_ += Time.deltaTime;

@@ -52,15 +52,15 @@ public class UIUpdaterTop : MonoBehaviour
             }
         }
         
-        if ((float)nStarScore[0] / (float)nStarScore[2] * 0.9f < imgScoreBar.fillAmount)
+        if ((float)nStarScore[0] / (float)nStarScore[2] * 0.9f <= imgScoreBar.fillAmount)
         {
             rectStar[0].transform.Find("Star").gameObject.SetActive(true);
         }
-        if ((float)nStarScore[1] / (float)nStarScore[2] * 0.9f < imgScoreBar.fillAmount)
+        if ((float)nStarScore[1] / (float)nStarScore[2] * 0.9f <= imgScoreBar.fillAmount)
         {
             rectStar[1].transform.Find("Star").gameObject.SetActive(true);
         }
-        if (0.9f < imgScoreBar.fillAmount)
+        if (0.9f <= imgScoreBar.fillAmount)
         {
             rectStar[2].transform.Find("Star").gameObject.SetActive(true);
         }

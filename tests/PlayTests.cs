@@ -234,6 +234,8 @@ namespace Tests
                 Assert.Equal(-3.2f, line[1].x, 3);
                 Assert.True(line[2].x > line[1].x && line[2].y > line[1].y);
                 host.Run("move 100 230");
+                // Too low: the line is drawn where the shot would go, at the lowest angle, 16 degrees.
+                Assert.Equal(-4.4 + 3.2 * Math.Tan(16 * Math.PI / 180), line[1].y, 3);
                 host.Run("release 100 230");
                 host.Run("tap 365 215");
                 host.Wait(1);
