@@ -183,7 +183,7 @@ namespace Tests
             Assert.Contains("PopupExit(Clone)", shows[2]);
             Assert.Contains("[Banner] MediumRectangle hidden", shows[2]);
             Assert.DoesNotContain("Popup", shows[3]);
-            Assert.Matches("\\[OpenURL\\] .*play.google.com/store/apps/dev\\?id=DEVELOPER_ID", shows[3]);
+            Assert.Matches("\\[OpenURL\\] https://play.google.com/store/apps/dev\\?id=DEVELOPER_ID", shows[3]);
             Assert.Equal(4, shows.Length);
         }
     }

@@ -143,6 +143,7 @@ namespace Tests
                 Assert.True(Until(() => VungleMgr.IsUseable && AdcolonyMgr.IsUseable));
                 GameBoost.Instance.ClearConfig();
                 GameBoost.mConfigRequest.adshowplaycount = 2;
+                Sound.PlayBgm(Sound.eType.BG_STAGE_SELECT);
                 foreach (string network in new[] { "vungle", "admob", "applovin", "adcolony" })
                 {
                     GameBoost.mConfigRequest.mediationArray = new[] { network };
@@ -154,6 +155,8 @@ namespace Tests
                     ads.CheckShowInterstitial(() => finished++);
                     Assert.Equal(1, finished);
                     Assert.True(Until(() => finished == 2), network);
+                    // The music paused for the ad plays again once it closes.
+                    Assert.True(Sound.IsPlayingBgm(Sound.eType.BG_STAGE_SELECT), network);
                 }
 
                 Host.Prefabs.Register();

@@ -139,7 +139,7 @@ namespace Tests
             string[] shows = AtStage(dir, 15, Cmds(Whale(), Shot(360, 900, 10), "show PopupReview(Clone)", "call PopupReview(Clone) ClickOK",
                 "call PopupStageClear(Clone) ClickRetry", "wait 7", "show"));
             Assert.Contains("PopupReview(Clone) [PopupReview]", shows[1]);
-            Assert.Matches("\\[OpenURL\\] .*market://details\\?id=com.example.puzzlegame", shows[1]);
+            Assert.Matches("\\[OpenURL\\] market://details\\?id=com.example.puzzlegame", shows[1]);
             Assert.Contains("\\\"is_review\\\":true", File.ReadAllText(Path.Combine(dir, "PlayerPrefs.json")));
             Assert.StartsWith("Game", shows[2]);
             Assert.DoesNotContain("Popup", shows[2]);

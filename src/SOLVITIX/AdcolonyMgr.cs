@@ -76,7 +76,10 @@ namespace SOLVITIX
                         if (ad_id.Equals(INTERSTITIAL_ID))
                             is_interstitial_request = true;
                         else if (ad_id.Equals(VIDEO_ID))
+                        {
+                            is_interstitial_request = false;
                             is_video_request = true;
+                        }
                     }
                 }
 
@@ -111,7 +114,10 @@ namespace SOLVITIX
                     if (_id.Equals(INTERSTITIAL_ID))
                         is_interstitial_request = true;
                     else if (_id.Equals(VIDEO_ID))
+                    {
+                        is_interstitial_request = false;
                         is_video_request = true;
+                    }
                 }
 
                 if (is_interstitial_request)

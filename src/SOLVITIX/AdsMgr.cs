@@ -143,7 +143,7 @@ namespace SOLVITIX
             mIsRequestInterstitialAd = true;
 
             int mediation_cnt = 4;
-            eINTERSTITIAL_TYPE using_type = (eINTERSTITIAL_TYPE)(mInterstitialCount + 1);
+            eINTERSTITIAL_TYPE using_type = (eINTERSTITIAL_TYPE)(mInterstitialCount % mediation_cnt + 1);
 
             if (GameBoost.mConfigRequest.mediationArray != null && GameBoost.mConfigRequest.mediationArray.Length > 0)
             {
@@ -397,6 +397,8 @@ namespace SOLVITIX
 
             yield return new UnityEngine.WaitForEndOfFrame();
 
+            Sound.ResumeBgm(Sound.CURR_BGM);
+
             if (_onFinish != null)
             {
                 _onFinish();
@@ -420,7 +422,7 @@ namespace SOLVITIX
             mIsRequestVideo = true;
 
             int mediation_cnt = 3;
-            eVIDEO_TYPE using_type = (eVIDEO_TYPE)(mVideoCount + 1);
+            eVIDEO_TYPE using_type = (eVIDEO_TYPE)(mVideoCount % mediation_cnt + 1);
 
             // 서버 동작 시 사용
             if (GameBoost.mConfigRequest.videomediArray != null && GameBoost.mConfigRequest.videomediArray.Length > 0)

@@ -60,7 +60,7 @@ namespace SOLVITIX
 		}
 		public void Refresh()
 		{
-			if (m_LocalizingTextID <= 0)
+			if (m_LocalizingTextID <= 0 || mText == null)
 				return;
 
 			mText.text = TextData.GetText(m_LocalizingTextID);

@@ -99,6 +99,7 @@ namespace SOLVITIX
 		public void ClearConfig()
 		{
 			mConfigRequest = new ConfigRequest();
+			BannerIndex = 0;
 			mConfigRequest.goldBonusPercent = 0;
 			mConfigRequest.adshowplaycount = 3;
 			mConfigRequest.mediationArray = new string[] { "vungle", "admob", "applovin", "adcolony" };
@@ -186,7 +187,8 @@ namespace SOLVITIX
 				{
 					json = Util.Base64Decoding(www.text);
 					var dict = Json.Deserialize(json) as Dictionary<string, object>;
-					if (dict.ContainsKey("result"))
+					IsError = dict == null;
+					if (!IsError && dict.ContainsKey("result"))
 					{
 						int result = int.Parse(dict["result"].ToString());
 						if (result == GAME_ID_NOT_FOUND)

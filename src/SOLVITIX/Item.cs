@@ -84,12 +84,12 @@ namespace SOLVITIX {
     }
 
     public static Book GetBook(eItem _eitem) {
-      // Item enum values start at 1, so ITEM1 reads row 0. Positions past the table return a
-      // default Book, whose text IDs of 0 make GetName and GetDescription return an empty string.
+      // Item enum values start at 1, so ITEM1 reads row 0. NONE and positions past the table
+      // return a default Book, whose text IDs of 0 make GetName and GetDescription return an empty string.
       int nIndex	= (byte)_eitem - 1;
 
       List<Book> booklist = GetBooks();
-      if(nIndex < booklist.Count) {
+      if(nIndex >= 0 && nIndex < booklist.Count) {
         return booklist[nIndex];
       }
 

@@ -64,9 +64,9 @@ namespace SOLVITIX
             rt.SetParent(_parent);
             rt.localScale = Vector3.one;
             rt.localPosition = Vector3.zero;
-            // Sizes the popup to the parent's sizeDelta, so it covers the same area as the parent.
-            rt.SetSizeWithCurrentAnchors(RectTransform.Axis.Horizontal, _parent.sizeDelta.x);
-            rt.SetSizeWithCurrentAnchors(RectTransform.Axis.Vertical, _parent.sizeDelta.y);
+            // Sizes the popup to the parent's rect, so it covers the same area as the parent.
+            rt.SetSizeWithCurrentAnchors(RectTransform.Axis.Horizontal, _parent.rect.width);
+            rt.SetSizeWithCurrentAnchors(RectTransform.Axis.Vertical, _parent.rect.height);
             Singleton<AndroidKeyMgr>.Instance.AddBackKeyEvent(ClickBack);
 
             // The bounce needs mPanel, because UpdateShow scales mRectTransformPanel and Show

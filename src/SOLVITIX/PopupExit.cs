@@ -31,7 +31,7 @@ namespace SOLVITIX
 		//--------------------------------------------------------------------------------------------------
 		public void ClickMoreGame()
 		{
-			Application.OpenURL("\u200Bhttps://play.google.com/store/apps/dev?id=DEVELOPER_ID".Trim());
+			Application.OpenURL("\u200Bhttps://play.google.com/store/apps/dev?id=DEVELOPER_ID".Trim('\u200B'));
 		}
 	}
 }

@@ -38,7 +38,7 @@ namespace SOLVITIX
 			_books_tmp.Sort((_a, _b) =>
 			{
 				if (_a.ORDER < _b.ORDER) return -1;
-				else return 1;
+				else return _a.ORDER > _b.ORDER ? 1 : 0;
 			});
 			RectTransform _rect = mPrefab;
 			Transform _parentPref = mPrefab.parent;

@@ -68,6 +68,7 @@ namespace SOLVITIX
             ButtonManager.Instance.bPurchaseCheck = true;
             User.ShowVideoAds(PARENT, (_b) =>
             {
+                ButtonManager.Instance.bPurchaseCheck = false;
                 if (_b)
                 {
                     int _i = (int)mItemType;
@@ -92,7 +93,6 @@ namespace SOLVITIX
                         ButtonManager.Instance.ButtonItem2();
                     }
 
-                    ButtonManager.Instance.bPurchaseCheck = false;
                     Hide();
                 }
             });

@@ -2,7 +2,7 @@
  * Keeps one shared MonoBehaviour per type T. Instance returns an existing T from the scene, or
  * creates a GameObject to hold a new one. Awake destroys any duplicate and keeps the surviving
  * object across scene loads. Subclasses put their setup in OnInit and their cleanup in OnFree, and
- * OnFree is skipped while the application is quitting.
+ * OnFree is skipped while the application is quitting and for a destroyed duplicate.
  */
 using UnityEngine;
 
@@ -60,8 +60,9 @@ namespace SOLVITIX
         {
             StopAllCoroutines();
             CancelInvoke();
-            // During quit, mInst keeps its value and OnFree does not run.
-            if (Singleton<T>.mIsQuit)
+            // During quit, or for a duplicate that Awake destroyed, mInst keeps its value and OnFree
+            // does not run.
+            if (Singleton<T>.mIsQuit || !ReferenceEquals(Singleton<T>.mInst, this))
             {
                 return;
             }

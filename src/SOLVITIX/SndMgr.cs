@@ -401,7 +401,7 @@ namespace SOLVITIX
                                 name = name.Remove(i);                                  //	파일명
                             }
                             clip.name = name;
-                            mAudioClips[1].Add(_filepath, clip);
+                            mAudioClips[1][_filepath] = clip;
                             Play(_type, clip, _volume, _loop);
                         }
                         www.Dispose();
