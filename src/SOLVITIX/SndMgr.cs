@@ -336,11 +336,11 @@ namespace SOLVITIX
         /// </summary>
         private AudioClip GetResClip(string _filepath)
         {
-            if (!mAudioClips[0].ContainsKey(_filepath))
+            if (!mAudioClips[CLIP_RES].ContainsKey(_filepath))
             {
-                mAudioClips[0].Add(_filepath, Resources.Load(_filepath, typeof(AudioClip)) as AudioClip);
+                mAudioClips[CLIP_RES].Add(_filepath, Resources.Load(_filepath, typeof(AudioClip)) as AudioClip);
             }
-            return mAudioClips[0][_filepath];
+            return mAudioClips[CLIP_RES][_filepath];
         }
         /// <summary>
         /// Stops everything first, so no source is still playing a clip that is about to be
@@ -351,29 +351,29 @@ namespace SOLVITIX
         public void FreeClip()
         {
             Stop();
-            List<string> listKey = new List<string>(mAudioClips[0].Keys);
+            List<string> listKey = new List<string>(mAudioClips[CLIP_RES].Keys);
             foreach (string key in listKey)
             {
-                mAudioClips[0][key] = null;
+                mAudioClips[CLIP_RES][key] = null;
             }
-            mAudioClips[0].Clear();
-            listKey = new List<string>(mAudioClips[1].Keys);
+            mAudioClips[CLIP_RES].Clear();
+            listKey = new List<string>(mAudioClips[CLIP_EXTERNAL].Keys);
             foreach (string key in listKey)
             {
-                if (mAudioClips[1][key] != null)
+                if (mAudioClips[CLIP_EXTERNAL][key] != null)
                 {
-                    UnityEngine.Object.Destroy(mAudioClips[1][key]);
+                    UnityEngine.Object.Destroy(mAudioClips[CLIP_EXTERNAL][key]);
                 }
-                mAudioClips[1][key] = null;
+                mAudioClips[CLIP_EXTERNAL][key] = null;
             }
-            mAudioClips[1].Clear();
+            mAudioClips[CLIP_EXTERNAL].Clear();
         }
 
         private IEnumerator PlayExternal(byte _type, string _filepath, float _volume, bool _loop = false)
         {
-            if (mAudioClips[1].ContainsKey(_filepath))
+            if (mAudioClips[CLIP_EXTERNAL].ContainsKey(_filepath))
             {
-                Play(_type, mAudioClips[1][_filepath], _volume, _loop);
+                Play(_type, mAudioClips[CLIP_EXTERNAL][_filepath], _volume, _loop);
             }
             else
             {
@@ -401,7 +401,7 @@ namespace SOLVITIX
                                 name = name.Remove(i);                                  //	파일명
                             }
                             clip.name = name;
-                            mAudioClips[1][_filepath] = clip;
+                            mAudioClips[CLIP_EXTERNAL][_filepath] = clip;
                             Play(_type, clip, _volume, _loop);
                         }
                         www.Dispose();
@@ -417,16 +417,16 @@ namespace SOLVITIX
         /// </summary>
         public bool IsPlayingBgm(string _filepath)
         {
-            if (!mAudioClips[0].ContainsKey(_filepath))
+            if (!mAudioClips[CLIP_RES].ContainsKey(_filepath))
             {
                 return false;
             }
-            if (mAudioClips[0][_filepath] == null)
+            if (mAudioClips[CLIP_RES][_filepath] == null)
             {
                 return false;
             }
             AudioSource audio = null;
-            string name = mAudioClips[0][_filepath].name;
+            string name = mAudioClips[CLIP_RES][_filepath].name;
             for (int i = 0; i < mAudioSources[TYPE_BGM].Count; ++i)
             {
                 audio = mAudioSources[TYPE_BGM][i];
