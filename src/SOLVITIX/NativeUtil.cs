@@ -205,7 +205,7 @@ namespace SOLVITIX
                 // The first delay is the whole seconds until the target, truncated by the int
                 // cast; in the example above, 11.5 hours gives 41400. The next argument is the
                 // fixed constant 0x15180 rather than a caller value.
-                mPlugin.CallStatic("ScheduleLocalNotification", _id, _icon, _title, _msg, (int)span.TotalSeconds, (int)0x15180, _repeat);
+                mPlugin.CallStatic("ScheduleLocalNotification", _id, _icon, _title, _msg, (int)span.TotalSeconds, 0x15180, _repeat);
             }
         }
 

@@ -50,7 +50,7 @@ namespace SOLVITIX {
 				int _createCnt = _len - mTransform.childCount;
 
 				for(int i = 0; i < _createCnt; ++i) {
-					_go = Instantiate(mPrefab, mTransform) as RectTransform;
+					_go = Instantiate(mPrefab, mTransform);
 					_go.SetParent(mTransform);
 					_go.localScale = mPrefab.localScale;
 					_go.localPosition = mPrefab.localPosition;
