@@ -38,10 +38,10 @@ public class BubbleStarfish : Bubble
 			}
 		}
 		base.tag = "PopBubble";
-		int num = nRow * BubbleManager.nMaxCol + nCol;
-		BubbleManager.listGrid[num] = null;
-		BubbleManager.listAnchoredGrid[num] = false;
-		BubbleManager.listColorGrid[num] = BubbleColor.NONE;
+		int nKey = nRow * BubbleManager.nMaxCol + nCol;
+		BubbleManager.listGrid[nKey] = null;
+		BubbleManager.listAnchoredGrid[nKey] = false;
+		BubbleManager.listColorGrid[nKey] = BubbleColor.NONE;
 		base.transform.SetParent(GlobalData.objGameUIPopBubble.transform);
 		StartCoroutine(StartBubblePopSpriteAnimation(_PopType));
 	}

@@ -18,10 +18,10 @@ public class BubbleStone : Bubble
 	public override void BubblePop(BubblePopType _PopType)
 	{
 		base.tag = "PopBubble";
-		int num = nRow * BubbleManager.nMaxCol + nCol;
-		BubbleManager.listGrid[num] = null;
-		BubbleManager.listAnchoredGrid[num] = false;
-		BubbleManager.listColorGrid[num] = BubbleColor.NONE;
+		int nKey = nRow * BubbleManager.nMaxCol + nCol;
+		BubbleManager.listGrid[nKey] = null;
+		BubbleManager.listAnchoredGrid[nKey] = false;
+		BubbleManager.listColorGrid[nKey] = BubbleColor.NONE;
 		base.transform.SetParent(GlobalData.objGameUIPopBubble.transform);
 		StartCoroutine(StartBubblePopSpriteAnimation(_PopType));
 	}
