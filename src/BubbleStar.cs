@@ -68,26 +68,26 @@ public class BubbleStar : Bubble
 
 	private void BubbleStarProcess(BubbleColor _Color)
 	{
-		GameObject[] array = GameObject.FindGameObjectsWithTag("Bubble");
-		int num = BubbleManager.Instance.CheckCurrentLastRow();
-		for (int i = 0; i < array.Length; i++)
+		GameObject[] objBubbles = GameObject.FindGameObjectsWithTag("Bubble");
+		int nLastRow = BubbleManager.Instance.CheckCurrentLastRow();
+		for (int i = 0; i < objBubbles.Length; i++)
 		{
-			Bubble component = array[i].GetComponent<Bubble>();
-			if (component.GetRow() >= num - BubbleManager.nLimitRow && component.GetColor() == _Color)
+			Bubble bubble = objBubbles[i].GetComponent<Bubble>();
+			if (bubble.GetRow() >= nLastRow - BubbleManager.nLimitRow && bubble.GetColor() == _Color)
 			{
-				component.SetPopFlag(_bPopFlag: true, 0.35f);
-				MakeEffStar(component.transform.position, _Color);
+				bubble.SetPopFlag(_bPopFlag: true, 0.35f);
+				MakeEffStar(bubble.transform.position, _Color);
 			}
 		}
 	}
 
 	private void MakeEffStar(Vector3 _vPosition, BubbleColor _Color)
 	{
-		GameObject obj = Object.Instantiate(objEffStar[(int)_Color], _vPosition, base.transform.rotation);
-		obj.transform.SetParent(GlobalData.objGameUIBubbleEffect1.transform);
-		obj.transform.localScale = Vector3.one;
-		Animator component = obj.GetComponent<Animator>();
-		component.enabled = true;
-		Object.Destroy(obj, component.GetCurrentAnimatorStateInfo(0).length);
+		GameObject objEffect = Object.Instantiate(objEffStar[(int)_Color], _vPosition, base.transform.rotation);
+		objEffect.transform.SetParent(GlobalData.objGameUIBubbleEffect1.transform);
+		objEffect.transform.localScale = Vector3.one;
+		Animator objAnimator = objEffect.GetComponent<Animator>();
+		objAnimator.enabled = true;
+		Object.Destroy(objEffect, objAnimator.GetCurrentAnimatorStateInfo(0).length);
 	}
 }
