@@ -65,9 +65,9 @@ public class BubbleAnchor : Bubble
 		}
 		else
 		{
-			int Bubble		= (int)eBubbleType - 40;
+			int nAnchorColor	= (int)eBubbleType - 40;
 
-			if(Bubble == (int)_CatapultBubble.GetColor())
+			if(nAnchorColor == (int)_CatapultBubble.GetColor())
 			{
 				StartCoroutine(AnchorAbsorb(_CatapultBubble));
 				return true;

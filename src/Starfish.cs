@@ -52,10 +52,10 @@ public class Starfish : MonoBehaviour
 		float fForceX = Random.Range(0f - GlobalData.fDropBubbleForce, GlobalData.fDropBubbleForce);
 		while (base.transform.position.y > GlobalData.fDropCheckLine)
 		{
-			Vector3 vv = base.transform.position;
-			vv.x += fAccelX * Time.deltaTime * 60f;
-			vv.y -= fAccelY * Time.deltaTime * 60f;
-			base.transform.position = vv;
+			Vector3 vPosition = base.transform.position;
+			vPosition.x += fAccelX * Time.deltaTime * 60f;
+			vPosition.y -= fAccelY * Time.deltaTime * 60f;
+			base.transform.position = vPosition;
 			fForceX *= 0.99f;
 			fAccelX += fForceX * Time.deltaTime * 0.01f;
 			fAccelY += fGravity * Time.deltaTime * 0.01f;
