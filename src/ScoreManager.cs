@@ -119,21 +119,21 @@ public class ScoreManager : MonoBehaviour
 
 		if (_nScore < 100)
 		{
-			GameObject objParticle2;
-			objParticle2 = (GameObject)Instantiate(objScore, _vPosition, this.transform.rotation);
+			GameObject objParticle;
+			objParticle = (GameObject)Instantiate(objScore, _vPosition, this.transform.rotation);
 
 			GameObject objPopup;
-			objPopup = objParticle2.transform.Find("ef_combo_string_new").gameObject;
+			objPopup = objParticle.transform.Find("ef_combo_string_new").gameObject;
 
 			ChangeImage(objPopup.transform.Find("ef_combo_string02").gameObject, (int)(_nScore / 10f));
 			ChangeImage(objPopup.transform.Find("ef_combo_string01").gameObject, _nScore % 10);
 
-			objParticle2.transform.SetParent(GlobalData.objGameUIScoreEffect.transform);
-			objParticle2.transform.localScale = vObjScoreSize;
+			objParticle.transform.SetParent(GlobalData.objGameUIScoreEffect.transform);
+			objParticle.transform.localScale = vObjScoreSize;
 
 			Animator anim = objPopup.GetComponent<Animator>();
 			anim.enabled = true;
-			Destroy(objParticle2, anim.GetCurrentAnimatorStateInfo(0).length);
+			Destroy(objParticle, anim.GetCurrentAnimatorStateInfo(0).length);
 		}
 		else
 		{

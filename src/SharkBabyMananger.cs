@@ -71,15 +71,15 @@ public class SharkBabyMananger : MonoBehaviour
 
     public void AddSharkBaby(Vector3 _vPosition)
     {
-        GameObject objects = GameObject.Instantiate(objSharkBaby, _vPosition, this.transform.rotation) as GameObject;
+        GameObject newObj = GameObject.Instantiate(objSharkBaby, _vPosition, this.transform.rotation) as GameObject;
 
-        objects.transform.SetParent(objGameUISharkUIFront.transform);
+        newObj.transform.SetParent(objGameUISharkUIFront.transform);
 
-        objects.transform.localScale = vSharkBabySize;
-        objects.GetComponent<Animator>().enabled = true;
-        objects.GetComponent<SharkBaby>().Init();
+        newObj.transform.localScale = vSharkBabySize;
+        newObj.GetComponent<Animator>().enabled = true;
+        newObj.GetComponent<SharkBaby>().Init();
 
-        listSharkBaby.Add(objects.GetComponent<SharkBaby>());
+        listSharkBaby.Add(newObj.GetComponent<SharkBaby>());
     }
 
     public void ClearSharkBaby()

@@ -222,15 +222,15 @@ public class TutorialManager : MonoBehaviour {
         {
             if (obj.transform.parent == GlobalData.objGameUIBubbleTutorial.transform)
             {
-                BubbleType _build_type = obj.GetComponent<Bubble>().GetBubbleType();
-                if (_build_type >= BubbleType.Anchor && _build_type < BubbleType.AnchorMax ||
-                    _build_type == BubbleType.Blackhole1 ||
-                    _build_type == BubbleType.Blackhole2 ||
-                    _build_type == BubbleType.Blackhole3)
+                BubbleType _bubble_type = obj.GetComponent<Bubble>().GetBubbleType();
+                if (_bubble_type >= BubbleType.Anchor && _bubble_type < BubbleType.AnchorMax ||
+                    _bubble_type == BubbleType.Blackhole1 ||
+                    _bubble_type == BubbleType.Blackhole2 ||
+                    _bubble_type == BubbleType.Blackhole3)
                 {
                     obj.transform.SetParent(GlobalData.objGameUIBubbleBack.transform);
                 }
-                else if (_build_type == BubbleType.Urchin)
+                else if (_bubble_type == BubbleType.Urchin)
                 {
                     obj.transform.SetParent(GlobalData.objGameUIBubbleFront.transform);
                 }
