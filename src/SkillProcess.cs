@@ -112,8 +112,8 @@ public class SkillProcess : MonoBehaviour {
     public int GetSkillCount() {
         return nSkillCount;
     }
-    public void SetSkillCount(int _nTest) {
-        nSkillCount = _nTest;
+    public void SetSkillCount(int _nSkillCount) {
+        nSkillCount = _nSkillCount;
     }
     IEnumerator SetSkillProcessCount(float _fDelay) {
         //time margin
