@@ -91,7 +91,7 @@ public class BubbleOctopus : Bubble
 
 	void ShowOctopusEffect(Vector3 _vPosition)
 	{
-		GameObject objEffect = Instantiate(objOctopusEffect, _vPosition, transform.rotation) as GameObject;
+		GameObject objEffect = Instantiate(objOctopusEffect, _vPosition, transform.rotation);
 		
 		objEffect.transform.SetParent(GlobalData.objGameUIBubbleEffect2.transform);
 		objEffect.transform.localScale = Vector3.one;

@@ -119,7 +119,7 @@ public class ComboManager : MonoBehaviour
     IEnumerator ShowPopEffect(GameObject _objPopEffect, float _fDelay)
     {
         yield return new WaitForSeconds(_fDelay);
-        objCurrentPopEffect = (GameObject)Instantiate(_objPopEffect, vComboEffectPosition, transform.rotation);
+        objCurrentPopEffect = Instantiate(_objPopEffect, vComboEffectPosition, transform.rotation);
         objCurrentPopEffect.transform.SetParent(GlobalData.objGameUICombo.transform);
         objCurrentPopEffect.transform.localScale = Vector3.one;
         objCurrentPopEffect.GetComponent<Animator>().enabled = true;
@@ -129,7 +129,7 @@ public class ComboManager : MonoBehaviour
     IEnumerator ShowTextEffect(GameObject _objComboText, Sprite _imgText, float _fDelay)
     {
         yield return new WaitForSeconds(_fDelay);
-        objCurrentTextEffect = (GameObject)Instantiate(_objComboText, vComboEffectPosition, transform.rotation);
+        objCurrentTextEffect = Instantiate(_objComboText, vComboEffectPosition, transform.rotation);
         objCurrentTextEffect.transform.SetParent(GlobalData.objGameUICombo.transform);
         objCurrentTextEffect.transform.localScale = Vector3.one;
         objCurrentTextEffect.transform.Find("combo_text").GetComponent<Image>().sprite = _imgText;
@@ -141,7 +141,7 @@ public class ComboManager : MonoBehaviour
     IEnumerator ShowBigTextEffect(GameObject _objComboText, Sprite _imgText, int _nCombo, float _fDelay)
     {
         yield return new WaitForSeconds(_fDelay);
-        objCurrentTextEffect = (GameObject)Instantiate(_objComboText, vComboEffectPosition, transform.rotation);
+        objCurrentTextEffect = Instantiate(_objComboText, vComboEffectPosition, transform.rotation);
         objCurrentTextEffect.transform.SetParent(GlobalData.objGameUICombo.transform);
         objCurrentTextEffect.transform.localScale = Vector3.one;
         objCurrentTextEffect.transform.localPosition += vBigComboPosition1;
@@ -150,7 +150,7 @@ public class ComboManager : MonoBehaviour
         objCurrentTextEffect.GetComponent<Animator>().enabled = true;
         Destroy(objCurrentTextEffect, objCurrentTextEffect.GetComponent<Animator>().GetCurrentAnimatorStateInfo(0).length);
 
-        GameObject objComboCount = (GameObject)Instantiate(objBigComboText, vComboEffectPosition, transform.rotation);
+        GameObject objComboCount = Instantiate(objBigComboText, vComboEffectPosition, transform.rotation);
         objComboCount.transform.SetParent(GlobalData.objGameUICombo.transform);
         objComboCount.transform.localScale = Vector3.one;
         objComboCount.transform.localPosition += vBigComboPosition2;

@@ -7,7 +7,7 @@ public class GlobalData
     public static int nBubbleWidth = 64;
     public static int nBubbleHeight = 56;
     public static int nSpaceWidth = 8;
-    public static float fRadius = (int)nBubbleWidth / 2f;
+    public static float fRadius = nBubbleWidth / 2f;
     public static float fCollSizeRadius = 16f;  // bubble coll size
 
     public static float fDropCheckLine = -1.7f;

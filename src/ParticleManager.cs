@@ -155,7 +155,7 @@ public class ParticleManager : MonoBehaviour
 	public void ParticleSkillGreenLight()
 	{
 		GameObject objParticle;
-		objParticle = (GameObject)Instantiate(objGreenLight);
+		objParticle = Instantiate(objGreenLight);
 
 		objParticle.transform.SetParent(objParticleMap.transform);
 	}
@@ -163,7 +163,7 @@ public class ParticleManager : MonoBehaviour
 	private void ShowParticle(GameObject _objParticle, Transform _Parent, Vector3 _vPosition)
 	{
 		GameObject objParticle;
-		objParticle = (GameObject)Instantiate(_objParticle);
+		objParticle = Instantiate(_objParticle);
 
 		objParticle.transform.SetParent(_Parent);
 		objParticle.transform.position = _vPosition;
@@ -177,7 +177,7 @@ public class ParticleManager : MonoBehaviour
 	private void ShowParticleLocal(GameObject _objParticle, Transform _Parent, Vector3 _vLocalPosition)
 	{
 		GameObject objParticle;
-		objParticle = (GameObject)Instantiate(_objParticle);
+		objParticle = Instantiate(_objParticle);
 
 		objParticle.transform.SetParent(_Parent);
 		objParticle.transform.localPosition = _vLocalPosition;
@@ -198,7 +198,7 @@ public class ParticleManager : MonoBehaviour
 	public void ClearShootParticle(Vector3 _vPosition)
 	{
 		GameObject objParticle;
-		objParticle = (GameObject)Instantiate(objBlueExplosion);
+		objParticle = Instantiate(objBlueExplosion);
 
 		objParticle.transform.SetParent(objParticleMap.transform);
 		objParticle.transform.position = _vPosition;
@@ -217,7 +217,7 @@ public class ParticleManager : MonoBehaviour
 	private void ShowParticleUseResult(GameObject _objParticle, Transform _Parent, Vector3 _vPosition)
 	{
 		GameObject objParticle;
-		objParticle = (GameObject)Instantiate(_objParticle);
+		objParticle = Instantiate(_objParticle);
 
 		objParticle.transform.SetParent(_Parent);
 		objParticle.transform.position = _vPosition;

@@ -127,7 +127,7 @@ public class PlayerManager : MonoBehaviour
 	private void ShowPlusMinusEffect(int _nCount)
 	{
 		GameObject objParticle;
-		objParticle = (GameObject)Instantiate(objPlusMinus, objPlusMinusParent.transform);
+		objParticle = Instantiate(objPlusMinus, objPlusMinusParent.transform);
 
 		GameObject objPopup = objParticle.transform.Find("ef_plusminus").gameObject;
 		GameObject objScore00 = objPopup.transform.Find("number00").gameObject;
@@ -188,7 +188,7 @@ public class PlayerManager : MonoBehaviour
 		bHurry = true;
 
 		GameObject objParticle;
-		objParticle = (GameObject)Instantiate(objHurryUp, GlobalData.objGameUICatapult.transform);
+		objParticle = Instantiate(objHurryUp, GlobalData.objGameUICatapult.transform);
 		objParticle.transform.localScale = Vector3.one;
 
 		objParticle.transform.SetParent(GlobalData.objGameUICatapult.transform);
@@ -237,7 +237,7 @@ public class PlayerManager : MonoBehaviour
     public void ShowJellyfishPlusEffect(int _nCount, Vector3 _vPosition)
     {
         GameObject objParticle;
-        objParticle = (GameObject)Instantiate(objPlusMinus, objPlusMinusParent.transform);
+        objParticle = Instantiate(objPlusMinus, objPlusMinusParent.transform);
         objParticle.transform.position = _vPosition + new Vector3(0f, 0.7f, 0f);
 
         GameObject objPopup = objParticle.transform.Find("ef_plusminus").gameObject;

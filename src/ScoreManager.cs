@@ -120,7 +120,7 @@ public class ScoreManager : MonoBehaviour
 		if (_nScore < 100)
 		{
 			GameObject objParticle;
-			objParticle = (GameObject)Instantiate(objScore, _vPosition, this.transform.rotation);
+			objParticle = Instantiate(objScore, _vPosition, this.transform.rotation);
 
 			GameObject objPopup;
 			objPopup = objParticle.transform.Find("ef_combo_string_new").gameObject;
@@ -138,7 +138,7 @@ public class ScoreManager : MonoBehaviour
 		else
 		{
 			GameObject objParticle;
-			objParticle = (GameObject)Instantiate(objScore3, _vPosition, this.transform.rotation);
+			objParticle = Instantiate(objScore3, _vPosition, this.transform.rotation);
 
 			GameObject objPopup;
 			objPopup = objParticle.transform.Find("ef_combo_string").gameObject;

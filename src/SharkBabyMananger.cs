@@ -71,7 +71,7 @@ public class SharkBabyMananger : MonoBehaviour
 
     public void AddSharkBaby(Vector3 _vPosition)
     {
-        GameObject newObj = GameObject.Instantiate(objSharkBaby, _vPosition, this.transform.rotation) as GameObject;
+        GameObject newObj = GameObject.Instantiate(objSharkBaby, _vPosition, this.transform.rotation);
 
         newObj.transform.SetParent(objGameUISharkUIFront.transform);
 

@@ -25,7 +25,7 @@ public class ShellBox : MonoBehaviour {
             if(fFullEffectTimer >= fFullEffectDelay)
             {
                 fFullEffectTimer -= fFullEffectDelay;
-                GameObject newObj = Instantiate(objShellBoxEffect, objShellBoxEffectParent) as GameObject;
+                GameObject newObj = Instantiate(objShellBoxEffect, objShellBoxEffectParent);
                 Animator objAnimator = newObj.GetComponent<Animator>();
                 objAnimator.enabled = true;
                 Destroy(newObj, objAnimator.GetCurrentAnimatorStateInfo(0).length);
@@ -65,7 +65,7 @@ public class ShellBox : MonoBehaviour {
 
             if (5 > objShellBoxEffectParent.childCount)
             {
-                GameObject newObj = Instantiate(objShellBoxEffect, objShellBoxEffectParent) as GameObject;
+                GameObject newObj = Instantiate(objShellBoxEffect, objShellBoxEffectParent);
                 Animator objAnimator = newObj.GetComponent<Animator>();
                 objAnimator.enabled = true;
                 Destroy(newObj, objAnimator.GetCurrentAnimatorStateInfo(0).length);
@@ -236,7 +236,7 @@ public class ShellBox : MonoBehaviour {
 
         if (IsOpenCompletShellBox() == false)
         {
-            objTouchButton = Instantiate(objTouchButtonPrefab, this.transform) as GameObject;
+            objTouchButton = Instantiate(objTouchButtonPrefab, this.transform);
             objTouchButton.transform.position = vIngameShellBoxPosition + new Vector3(0.0f, -0.3f, 0.0f);
             objTouchButton.transform.localScale = new Vector3(0.7f, 0.7f, 0.7f);
         }

@@ -165,7 +165,7 @@ public class SkillProcess : MonoBehaviour {
     IEnumerator SkillEffectCoroutine(Vector3 _vPosition, GameObject _objSkillEffect, Transform _TransformParent, float _fDelay) {
         yield return new WaitForSeconds(_fDelay);
 
-        GameObject objSkill_ = Instantiate(_objSkillEffect, _TransformParent) as GameObject;
+        GameObject objSkill_ = Instantiate(_objSkillEffect, _TransformParent);
         objSkill_.transform.localScale = Vector3.one;
         objSkill_.transform.SetParent(_TransformParent);
         objSkill_.transform.position = _vPosition;
@@ -181,7 +181,7 @@ public class SkillProcess : MonoBehaviour {
     IEnumerator SkillEffectCoroutineGreen(Vector3 _vLocalPosition, GameObject _objSkillEffect, Transform _TransformParent, float _fDelay) {
         yield return new WaitForSeconds(_fDelay);
 
-        GameObject objSkill_ = Instantiate(_objSkillEffect, _TransformParent) as GameObject;
+        GameObject objSkill_ = Instantiate(_objSkillEffect, _TransformParent);
         objSkill_.transform.localScale = Vector3.one;
         objSkill_.transform.SetParent(_TransformParent);
         objSkill_.transform.localPosition = _vLocalPosition;
@@ -193,7 +193,7 @@ public class SkillProcess : MonoBehaviour {
     IEnumerator SkillEffectCoroutine2(Vector3 _vPosition, GameObject _objSkillEffect, Transform _TransformParent, float _fDelay) {
         yield return new WaitForSeconds(_fDelay);
 
-        GameObject objSkill_ = Instantiate(_objSkillEffect, _TransformParent) as GameObject;
+        GameObject objSkill_ = Instantiate(_objSkillEffect, _TransformParent);
         objSkill_.transform.localScale = Vector3.one;
         objSkill_.transform.SetParent(_TransformParent);
         objSkill_.transform.position = _vPosition;
@@ -203,7 +203,7 @@ public class SkillProcess : MonoBehaviour {
     }
     IEnumerator SkillWhaleScore(int _nScore, float _fDelay) {
         yield return new WaitForSeconds(_fDelay);
-        GameObject objSkill_ = Instantiate(objSkillWhaleScore, GlobalData.objGameUIScoreEffect.transform) as GameObject;
+        GameObject objSkill_ = Instantiate(objSkillWhaleScore, GlobalData.objGameUIScoreEffect.transform);
         objSkill_.transform.localScale = Vector3.one;
         Animator objAnimator_ = objSkill_.GetComponent<Animator>();
         objAnimator_.enabled = true;

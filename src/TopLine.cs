@@ -67,7 +67,7 @@ public class TopLine : MonoBehaviour
             Vector3 newPos = new Vector3(fStartX, 0f, 0f);
             
             GameObject newObj;
-            newObj = Instantiate(objQuill) as GameObject;
+            newObj = Instantiate(objQuill);
             newObj.transform.SetParent(this.transform);
             newObj.transform.localScale = Vector3.one;
             newObj.transform.localPosition = newPos;

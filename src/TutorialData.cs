@@ -164,7 +164,7 @@ public class TutorialManager : MonoBehaviour {
 
     public void TutorialInit()
     {
-        objCover = GameObject.Instantiate(Resources.Load("Prefabs/Ingame/Cover", typeof(GameObject)) as GameObject, objTutorialCover.transform) as GameObject;
+        objCover = GameObject.Instantiate(Resources.Load("Prefabs/Ingame/Cover", typeof(GameObject)) as GameObject, objTutorialCover.transform);
         objCover.transform.localScale = Vector3.one;
         objCover.transform.position = Vector3.zero;
         objCover.GetComponent<UnityEngine.UI.Image>().color = new Color(0, 0, 0, 0);
@@ -172,7 +172,7 @@ public class TutorialManager : MonoBehaviour {
 
         StartCoroutine(CoverFadeIn());
 
-        objTutorial = GameObject.Instantiate(Resources.Load("Prefabs/Ingame/object_tutorial", typeof(GameObject)) as GameObject, GlobalData.objTutorialBoxUI.transform) as GameObject;
+        objTutorial = GameObject.Instantiate(Resources.Load("Prefabs/Ingame/object_tutorial", typeof(GameObject)) as GameObject, GlobalData.objTutorialBoxUI.transform);
         objTutorial.transform.localScale = Vector3.one;
         objTutorial.transform.position = Vector3.zero;
         objTutorial.transform.Find("text").GetComponent<UnityEngine.UI.Text>().text = SOLVITIX.TextData.GetText(dataTutorial.Talks[0]);
@@ -284,7 +284,7 @@ public class TutorialManager : MonoBehaviour {
         {
             if (dataTutorial.Arrows[i].ArrowTurn == nTextNum)
             {
-                GameObject obj = GameObject.Instantiate(objTouch, GlobalData.objTutorialBoxUI.transform) as GameObject;
+                GameObject obj = GameObject.Instantiate(objTouch, GlobalData.objTutorialBoxUI.transform);
                 obj.transform.localScale = Vector3.one;
                 obj.transform.localPosition = new Vector3(dataTutorial.Arrows[i].ArrowX, dataTutorial.Arrows[i].ArrowY, 0);
                 obj.name = "TouchArrow";
