@@ -407,10 +407,10 @@ public class Bubble : MonoBehaviour
 		float fForceX_		= Random.Range(-GlobalData.fDropBubbleForce, GlobalData.fDropBubbleForce);
 		while (transform.position.y > GlobalData.fDropCheckLine)
 		{
-			Vector3 vv = transform.position;
-			vv.x += (fAccelX_ * Time.deltaTime * 60f);
-			vv.y -= (fAccelY_ * Time.deltaTime * 60f);
-			transform.position = vv;
+			Vector3 vPosition = transform.position;
+			vPosition.x += (fAccelX_ * Time.deltaTime * 60f);
+			vPosition.y -= (fAccelY_ * Time.deltaTime * 60f);
+			transform.position = vPosition;
 			fForceX_ *= .99f;
 			fAccelX_ += (fForceX_ * Time.deltaTime * 0.01f);
 			fAccelY_ += (fGravity_ * Time.deltaTime * 0.01f);
@@ -489,10 +489,10 @@ public class Bubble : MonoBehaviour
 
 		while (fPopTimer > fTime)
 		{
-			Vector3 vv		= transform.position;
-			vv.x			+= (fAccelX_ * Time.deltaTime * 60f);
-			vv.y			-= (fAccelY_ * Time.deltaTime * 60f);
-			transform.position	= vv;
+			Vector3 vPosition		= transform.position;
+			vPosition.x			+= (fAccelX_ * Time.deltaTime * 60f);
+			vPosition.y			-= (fAccelY_ * Time.deltaTime * 60f);
+			transform.position	= vPosition;
 			fForceX_		*= .99f;
 			fAccelX_		+= (fForceX_ * Time.deltaTime * 0.01f);
 			fAccelY_		+= (fGravity_ * Time.deltaTime * 0.01f);
@@ -533,10 +533,10 @@ public class Bubble : MonoBehaviour
 		
 		while (fPopTimer > fTime)
 		{
-			Vector3 vv		= transform.position;
-			vv.x			+= (fAccelX_ * Time.deltaTime * 60f);
-			vv.y			-= (fAccelY_ * Time.deltaTime * 60f);
-			transform.position	= vv;
+			Vector3 vPosition		= transform.position;
+			vPosition.x			+= (fAccelX_ * Time.deltaTime * 60f);
+			vPosition.y			-= (fAccelY_ * Time.deltaTime * 60f);
+			transform.position	= vPosition;
 			fForceX_		*= .99f;
 			fAccelX_		+= (fForceX_ * Time.deltaTime * 0.01f);
 			fAccelY_		+= (fGravity_ * Time.deltaTime * 0.01f);

@@ -102,7 +102,7 @@ public class Catapult : MonoBehaviour {
 				objPointers = new LinePointer[GlobalData.nPointerCount];
 				for (int i = 0; i < GlobalData.nPointerCount; ++i)
 				{
-						objPointers[i] = Instantiate(objPoint, vCatapultBubblePosition, transform.rotation) as LinePointer;
+						objPointers[i] = Instantiate(objPoint, vCatapultBubblePosition, transform.rotation);
 						objPointers[i].transform.SetParent(objLine.transform);
 						objPointers[i].transform.localScale = Vector3.one;
 						objPointers[i].Init();
@@ -540,9 +540,9 @@ public class Catapult : MonoBehaviour {
 				float fTime_ = 0.0f;
 				while (fTime_ < _fTime)
 				{
-						float fff = fTime_ / _fTime;
-						_objBubble.transform.position = MathHelper.MathVector2.BezierCurve(fff, (Vector2)_vMoveP0, (Vector2)_vMoveP1, (Vector2)_vMoveP2);
-						float fSize_ = Mathf.Lerp(_fSizeFrom, _fSizeTo, fff);
+						float fRate = fTime_ / _fTime;
+						_objBubble.transform.position = MathHelper.MathVector2.BezierCurve(fRate, (Vector2)_vMoveP0, (Vector2)_vMoveP1, (Vector2)_vMoveP2);
+						float fSize_ = Mathf.Lerp(_fSizeFrom, _fSizeTo, fRate);
 						_objBubble.transform.localScale = new Vector3(fSize_, fSize_, fSize_);
 						fTime_ += Time.deltaTime;
 						yield return null;
@@ -557,9 +557,9 @@ public class Catapult : MonoBehaviour {
 				float fTime_ = 0.0f;
 				while (fTime_ < _fTime)
 				{
-						float fff = fTime_ / _fTime;
-						_objBubble.transform.position = Vector3.Lerp(_vMoveP0, _vMoveP1, fff);
-						float fSize_ = Mathf.Lerp(_fSizeFrom, _fSizeTo, fff);
+						float fRate = fTime_ / _fTime;
+						_objBubble.transform.position = Vector3.Lerp(_vMoveP0, _vMoveP1, fRate);
+						float fSize_ = Mathf.Lerp(_fSizeFrom, _fSizeTo, fRate);
 						_objBubble.transform.localScale = new Vector3(fSize_, fSize_, fSize_);
 						fTime_ += Time.deltaTime;
 						yield return null;
