@@ -182,8 +182,8 @@ public class GameManager : MonoBehaviour
             else
             {
                 float height = Screen.height;
-                float ratio2 = (1280f / height);
-                int newWidth = Mathf.RoundToInt(Screen.width * ratio2);
+                float heightRatio = (1280f / height);
+                int newWidth = Mathf.RoundToInt(Screen.width * heightRatio);
                 Screen.SetResolution(newWidth, 1280, true, 60);
             }
         }
@@ -192,21 +192,21 @@ public class GameManager : MonoBehaviour
 
         GlobalData.Init();
 
-        GameObject objManager__ = GameObject.Find("-Manager");
-        objManager__.GetComponent<SkillManager>().InitInstance();
-        objManager__.GetComponent<BubbleManager>().InitInstance();
-        objManager__.GetComponent<ButtonManager>().InitInstance();
-        objManager__.GetComponent<PlayerManager>().InitInstance();
-        objManager__.GetComponent<ComboManager>().InitInstance();
-        objManager__.GetComponent<ScoreManager>().InitInstance();
-        objManager__.GetComponent<SkillProcess>().InitInstance();
-        objManager__.GetComponent<SharkBabyMananger>().InitInstance();
-        objManager__.GetComponent<ParticleManager>().InitInstance();
-        objManager__.GetComponent<TutorialManager>().InitInstance();
+        GameObject objManager = GameObject.Find("-Manager");
+        objManager.GetComponent<SkillManager>().InitInstance();
+        objManager.GetComponent<BubbleManager>().InitInstance();
+        objManager.GetComponent<ButtonManager>().InitInstance();
+        objManager.GetComponent<PlayerManager>().InitInstance();
+        objManager.GetComponent<ComboManager>().InitInstance();
+        objManager.GetComponent<ScoreManager>().InitInstance();
+        objManager.GetComponent<SkillProcess>().InitInstance();
+        objManager.GetComponent<SharkBabyMananger>().InitInstance();
+        objManager.GetComponent<ParticleManager>().InitInstance();
+        objManager.GetComponent<TutorialManager>().InitInstance();
         GlobalData.objGameUICatapult.GetComponent<Catapult>().InitInstance();
         GlobalData.objGameUICatapult.GetComponent<UIUpdaterCatapult>().InitInstance();
-        GameObject objShellBox__ = GameObject.Find("ShellBox");
-        objShellBox__.GetComponent<ShellBox>().InitInstance();
+        GameObject objShellBox = GameObject.Find("ShellBox");
+        objShellBox.GetComponent<ShellBox>().InitInstance();
 
         bool bTest = false;
         if (PlayerPrefs.GetInt("TestMode") == 1)
@@ -534,8 +534,8 @@ public class GameManager : MonoBehaviour
         Vector2 v2Direction = (v3ScreenPos - v3AnchorScreenPos).normalized;
 
         float maxDis = Vector2.Distance(v3ScreenPos, v3AnchorScreenPos);
-        float nMinAimSizeLimit = 30f;
-        if (v2Direction.y < GlobalData.fLowAngle || maxDis < nMinAimSizeLimit)
+        float fMinAimSizeLimit = 30f;
+        if (v2Direction.y < GlobalData.fLowAngle || maxDis < fMinAimSizeLimit)
         {
             bShootBubble = false;
 
@@ -595,7 +595,7 @@ public class GameManager : MonoBehaviour
 
         if (bShootBubble && Catapult.Instance.GetCatapultBubble() != null && !Catapult.Instance.GetCatapultBubble().GetisMoving())
         {
-            if (v2Direction.y < GlobalData.fLowAngle || maxDis < nMinAimSizeLimit)
+            if (v2Direction.y < GlobalData.fLowAngle || maxDis < fMinAimSizeLimit)
             {
                 return;
             }
@@ -845,8 +845,8 @@ public class GameManager : MonoBehaviour
                     else
                     {
                         SkillProcess.StartSkillProcess(SkillManager.Instance.GetSkillCode(), lastbubble.GetRow(), lastbubble.GetCol());
-                        GameObject[] objBubbles__ = GameObject.FindGameObjectsWithTag("Bubble");
-                        foreach (GameObject obj in objBubbles__)
+                        GameObject[] objBubbles = GameObject.FindGameObjectsWithTag("Bubble");
+                        foreach (GameObject obj in objBubbles)
                         {
                             obj.GetComponent<Bubble>().PopStarter(BubblePopType.Skill);
                         }
@@ -867,8 +867,8 @@ public class GameManager : MonoBehaviour
             Catapult.Instance.SetSkillPopReady(true);
             SkillProcess.StartSkillProcess(SkillManager.Instance.GetSkillCode(), Skillbubble.GetRow(), Skillbubble.GetCol());
 
-            GameObject[] objBubbles__ = GameObject.FindGameObjectsWithTag("Bubble");
-            foreach (GameObject obj in objBubbles__)
+            GameObject[] objBubbles = GameObject.FindGameObjectsWithTag("Bubble");
+            foreach (GameObject obj in objBubbles)
             {
                 obj.GetComponent<Bubble>().PopStarter(BubblePopType.Skill);
             }
@@ -881,8 +881,8 @@ public class GameManager : MonoBehaviour
                     GlobalData.objGameUISkillEffect.transform.childCount == 0 && SkillProcess.Instance.GetSkillCount() <= 0)
             {
                 int iPopCount = 0;
-                GameObject[] objPopBubbles__ = GameObject.FindGameObjectsWithTag("PopBubble");
-                foreach (GameObject obj in objPopBubbles__)
+                GameObject[] objPopBubbles = GameObject.FindGameObjectsWithTag("PopBubble");
+                foreach (GameObject obj in objPopBubbles)
                 {
                     if (obj.GetComponent<Bubble>().GetPopFlag())
                     {
@@ -907,15 +907,15 @@ public class GameManager : MonoBehaviour
 
         if (Catapult.Instance.GetSkillPopReady())
         {
-            GameObject[] objBubbles__ = GameObject.FindGameObjectsWithTag("Bubble");
-            foreach (GameObject obj in objBubbles__)
+            GameObject[] objBubbles = GameObject.FindGameObjectsWithTag("Bubble");
+            foreach (GameObject obj in objBubbles)
             {
                 obj.GetComponent<Bubble>().PopStarter(BubblePopType.Skill);
             }
 
             int iPopCount = 0;
-            GameObject[] objPopBubbles__ = GameObject.FindGameObjectsWithTag("PopBubble");
-            foreach (GameObject obj in objPopBubbles__)
+            GameObject[] objPopBubbles = GameObject.FindGameObjectsWithTag("PopBubble");
+            foreach (GameObject obj in objPopBubbles)
             {
                 if (obj.GetComponent<Bubble>().GetPopFlag())
                 {
@@ -1040,10 +1040,10 @@ public class GameManager : MonoBehaviour
         if (objTarget != null)
         {
             bSkill11111 = true;
-            GameObject[] objBubbles__ = GameObject.FindGameObjectsWithTag("Bubble");
+            GameObject[] objBubbles = GameObject.FindGameObjectsWithTag("Bubble");
             List<Bubble> list = new List<Bubble>();
 
-            foreach (GameObject obj in objBubbles__)
+            foreach (GameObject obj in objBubbles)
             {
                 Bubble _bubble = obj.GetComponent<Bubble>();
                 if (_bubble.GetPopFlag())
@@ -1077,8 +1077,8 @@ public class GameManager : MonoBehaviour
 
         if (bSkill11111 && objTarget == null)
         {
-            GameObject[] objBubbles__ = GameObject.FindGameObjectsWithTag("Bubble");
-            foreach (GameObject obj in objBubbles__)
+            GameObject[] objBubbles = GameObject.FindGameObjectsWithTag("Bubble");
+            foreach (GameObject obj in objBubbles)
             {
                 obj.GetComponent<Bubble>().PopStarter(BubblePopType.Skill);
             }
@@ -1128,8 +1128,8 @@ public class GameManager : MonoBehaviour
                 SOLVITIX.Sound.PlayEff(SOLVITIX.Sound.eType.FX_BUBBLE_HIT);
             }
 
-            GameObject[] objBubbles__ = GameObject.FindGameObjectsWithTag("Bubble");
-            foreach (GameObject obj in objBubbles__)
+            GameObject[] objBubbles = GameObject.FindGameObjectsWithTag("Bubble");
+            foreach (GameObject obj in objBubbles)
             {
                 obj.GetComponent<Bubble>().PopStarter(BubblePopType.Pop);
             }
@@ -1144,16 +1144,16 @@ public class GameManager : MonoBehaviour
     {
         if (BubbleManager.bLastCollisionProcess)
         {
-            GameObject[] objBubbles__ = GameObject.FindGameObjectsWithTag("Bubble");
-            foreach (GameObject obj in objBubbles__)
+            GameObject[] objBubbles = GameObject.FindGameObjectsWithTag("Bubble");
+            foreach (GameObject obj in objBubbles)
             {
                 obj.GetComponent<Bubble>().PopStarter(BubblePopType.Skill);
             }
         }
 
         int iPopCount = 0;
-        GameObject[] objPopBubbles__ = GameObject.FindGameObjectsWithTag("PopBubble");
-        foreach (GameObject obj in objPopBubbles__)
+        GameObject[] objPopBubbles = GameObject.FindGameObjectsWithTag("PopBubble");
+        foreach (GameObject obj in objPopBubbles)
         {
             if (obj.GetComponent<Bubble>().GetPopFlag())
             {
@@ -1179,8 +1179,8 @@ public class GameManager : MonoBehaviour
     {
         BubbleManager.Instance.CheckAnchorsStarter();
 
-        GameObject[] objBubbles__ = GameObject.FindGameObjectsWithTag("Bubble");
-        foreach (GameObject obj in objBubbles__)
+        GameObject[] objBubbles = GameObject.FindGameObjectsWithTag("Bubble");
+        foreach (GameObject obj in objBubbles)
         {
             obj.GetComponent<Bubble>().BubbleDropStart();
         }
@@ -1189,8 +1189,8 @@ public class GameManager : MonoBehaviour
     void BubbleDrop_Update()
     {
         int iDropCount = 0;
-        GameObject[] objDropBubbles__ = GameObject.FindGameObjectsWithTag("DropBubble");
-        foreach (GameObject obj in objDropBubbles__)
+        GameObject[] objDropBubbles = GameObject.FindGameObjectsWithTag("DropBubble");
+        foreach (GameObject obj in objDropBubbles)
         {
             if (obj.GetComponent<Bubble>().GetDropFlag())
             {
@@ -1199,8 +1199,8 @@ public class GameManager : MonoBehaviour
         }
 
         int iPopCount = 0;
-        GameObject[] objPopBubbles__ = GameObject.FindGameObjectsWithTag("PopBubble");
-        foreach (GameObject obj in objPopBubbles__)
+        GameObject[] objPopBubbles = GameObject.FindGameObjectsWithTag("PopBubble");
+        foreach (GameObject obj in objPopBubbles)
         {
             if (obj.GetComponent<Bubble>().GetPopFlag())
             {
@@ -1254,8 +1254,8 @@ public class GameManager : MonoBehaviour
 
     void GameClearDrop_Enter()
     {
-        GameObject[] objBubbles__ = GameObject.FindGameObjectsWithTag("Bubble");
-        foreach (GameObject obj in objBubbles__)
+        GameObject[] objBubbles = GameObject.FindGameObjectsWithTag("Bubble");
+        foreach (GameObject obj in objBubbles)
         {
             Bubble bubble = obj.GetComponent<Bubble>();
             bubble.BubbleDrop();
@@ -1270,8 +1270,8 @@ public class GameManager : MonoBehaviour
     void GameClearDrop_Update()
     {
         int iDropCount = 0;
-        GameObject[] objDropBubbles__ = GameObject.FindGameObjectsWithTag("DropBubble");
-        foreach (GameObject obj in objDropBubbles__)
+        GameObject[] objDropBubbles = GameObject.FindGameObjectsWithTag("DropBubble");
+        foreach (GameObject obj in objDropBubbles)
         {
             if (obj.GetComponent<Bubble>().GetDropFlag())
             {
