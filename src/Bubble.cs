@@ -82,16 +82,16 @@ public class Bubble : MonoBehaviour
 		return false;
 	}
 
-	public void ShootBubble(Vector3 _ListShootDir)
+	public void ShootBubble(Vector3 _vShootDir)
 	{
 		myCollider.enabled	= true;
 		bMoving				= true;						// 버블 발사 or 그리드와 충돌 하지 않음
 		bCollision			= false;
-		StartCoroutine(PathMoveBubble(_ListShootDir));
+		StartCoroutine(PathMoveBubble(_vShootDir));
 	}
-	IEnumerator PathMoveBubble(Vector3 _ListShootDir)
+	IEnumerator PathMoveBubble(Vector3 _vShootDir)
 	{
-		Vector3 vPathDir_					= _ListShootDir;
+		Vector3 vPathDir_					= _vShootDir;
 		while (!bCollision)
 		{
 			if(GetReflectCount() >= SkillManager.Instance.GetSkillReflect(SkillManager.Instance.GetSkillCode()) && SkillManager.Instance.GetIsSkillColor(SkillManager.SkillColor.Green) == true && SkillManager.Instance.GetSkillCode() != 11111)
@@ -305,13 +305,13 @@ public class Bubble : MonoBehaviour
 	void SetBubblePosition()		// 버블 충돌시 가장 가까운 Box로 이동시키기
 	{
 		//가장 가까운 빈공간 Box로 현재 버블 이동
-		Box BestBadCollision	= BoxLastCollision;
-		if (BestBadCollision != null)
+		Box BestBoxCollision	= BoxLastCollision;
+		if (BestBoxCollision != null)
 		{
-			BestBadCollision.SetBubbleLink(this);
-			transform.localPosition = BestBadCollision.transform.localPosition;
-			nRow		= BestBadCollision.GetRow();
-			nCol		= BestBadCollision.GetCol();
+			BestBoxCollision.SetBubbleLink(this);
+			transform.localPosition = BestBoxCollision.transform.localPosition;
+			nRow		= BestBoxCollision.GetRow();
+			nCol		= BestBoxCollision.GetCol();
 		}
 	}
 
