@@ -398,7 +398,7 @@ public class Catapult : MonoBehaviour {
 				}
 		}
 
-		Bubble CreateBubble(string _Name, Vector3 _vPosition, int bExtraNum, BubbleColor _Color = BubbleColor.ColorRandom)
+		Bubble CreateBubble(string _Name, Vector3 _vPosition, int _nExtraNum, BubbleColor _Color = BubbleColor.ColorRandom)
 		{
 				BubbleColor color = BubbleColor.ColorRed;
 				if (_Color == BubbleColor.ColorRandom)
@@ -417,17 +417,17 @@ public class Catapult : MonoBehaviour {
 				GameObject ob = Instantiate(BubbleManager.dictBubble[(BubbleType)color], Instance.transform.position, Quaternion.Euler(Vector3.zero));
 				Bubble bub = ob.GetComponent<Bubble>();
 
-				if (bExtraNum == 2)
+				if (_nExtraNum == 2)
 				{
 						bub.transform.SetParent(objExtraPosition2.transform);
 						bub.transform.localScale = new Vector3(GlobalData.fExtraBubbleSize, GlobalData.fExtraBubbleSize, GlobalData.fExtraBubbleSize);
 				}
-				else if (bExtraNum == 1)
+				else if (_nExtraNum == 1)
 				{
 						bub.transform.SetParent(objExtraPosition.transform);
 						bub.transform.localScale = new Vector3(GlobalData.fExtraBubbleSize, GlobalData.fExtraBubbleSize, GlobalData.fExtraBubbleSize);
 				}
-				else if (bExtraNum == 0)
+				else if (_nExtraNum == 0)
 				{
 						bub.transform.SetParent(objCatapultPosition.transform);
 						bub.transform.localScale = Vector3.one;
@@ -493,9 +493,9 @@ public class Catapult : MonoBehaviour {
 				RemoveSkillBubble();
 				if (SkillManager.Instance.GetIsSkill())
 				{
-						GameObject gameObject = Instantiate(Resources.Load("Prefabs/SkillBubble/SkillBubble" + SkillManager.Instance.GetSkillCode().ToString(), typeof(GameObject)), objCatapultBubble.transform) as GameObject;
-						gameObject.transform.localScale = Vector3.one;
-						gameObject.transform.localPosition = Vector3.zero;
+						GameObject objSkillBubble = Instantiate(Resources.Load("Prefabs/SkillBubble/SkillBubble" + SkillManager.Instance.GetSkillCode().ToString(), typeof(GameObject)), objCatapultBubble.transform) as GameObject;
+						objSkillBubble.transform.localScale = Vector3.one;
+						objSkillBubble.transform.localPosition = Vector3.zero;
 				}
 		}
 
@@ -540,9 +540,9 @@ public class Catapult : MonoBehaviour {
 				float fTime_ = 0.0f;
 				while (fTime_ < _fTime)
 				{
-						float fff = fTime_ / _fTime;
-						_objBubble.transform.position = MathHelper.MathVector2.BezierCurve(fff, (Vector2)_vMoveP0, (Vector2)_vMoveP1, (Vector2)_vMoveP2);
-						float fSize_ = Mathf.Lerp(_fSizeFrom, _fSizeTo, fff);
+						float fRate_ = fTime_ / _fTime;
+						_objBubble.transform.position = MathHelper.MathVector2.BezierCurve(fRate_, (Vector2)_vMoveP0, (Vector2)_vMoveP1, (Vector2)_vMoveP2);
+						float fSize_ = Mathf.Lerp(_fSizeFrom, _fSizeTo, fRate_);
 						_objBubble.transform.localScale = new Vector3(fSize_, fSize_, fSize_);
 						fTime_ += Time.deltaTime;
 						yield return null;
@@ -557,9 +557,9 @@ public class Catapult : MonoBehaviour {
 				float fTime_ = 0.0f;
 				while (fTime_ < _fTime)
 				{
-						float fff = fTime_ / _fTime;
-						_objBubble.transform.position = Vector3.Lerp(_vMoveP0, _vMoveP1, fff);
-						float fSize_ = Mathf.Lerp(_fSizeFrom, _fSizeTo, fff);
+						float fRate_ = fTime_ / _fTime;
+						_objBubble.transform.position = Vector3.Lerp(_vMoveP0, _vMoveP1, fRate_);
+						float fSize_ = Mathf.Lerp(_fSizeFrom, _fSizeTo, fRate_);
 						_objBubble.transform.localScale = new Vector3(fSize_, fSize_, fSize_);
 						fTime_ += Time.deltaTime;
 						yield return null;
