@@ -1391,8 +1391,8 @@ public class BubbleManager : MonoBehaviour
 
     static void PushBubble(Vector3 _BoxPosition, int _nRow, int _nCol, int _nSpace)
     {
-        Box boxBox = listBoxGrid[_nRow * nMaxCol + _nCol];
-        Bubble obj = boxBox.GetBubbleLink();
+        Box box = listBoxGrid[_nRow * nMaxCol + _nCol];
+        Bubble obj = box.GetBubbleLink();
 
         float fPushForce = 16f;
         float fInterval = 300;
@@ -1406,7 +1406,7 @@ public class BubbleManager : MonoBehaviour
         if (obj != null && obj.GetPopFlag() == false)
         {
             Vector3 direction = (_BoxPosition - obj.GetComponent<RectTransform>().localPosition).normalized;
-            obj.PushBubbleStartRoutine(boxBox.GetComponent<RectTransform>(), direction, fPushForce, fInterval);
+            obj.PushBubbleStartRoutine(box.GetComponent<RectTransform>(), direction, fPushForce, fInterval);
         }
     }
 
