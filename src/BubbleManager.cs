@@ -996,7 +996,7 @@ public class BubbleManager : MonoBehaviour
         listBoxGrid[_nRow * nMaxCol + _nCol].SetBubbleLink(create);
 
         // Ink Effect Create 
-        GameObject objInkOpenEffect = (GameObject)Instantiate(BubbleOctopus.GetGameObjectInkEffect(), create.transform.position, transform.rotation);
+        GameObject objInkOpenEffect = Instantiate(BubbleOctopus.GetGameObjectInkEffect(), create.transform.position, transform.rotation);
         objInkOpenEffect.transform.SetParent(GlobalData.objGameUIBubbleEffect1.transform);
         objInkOpenEffect.transform.localScale = Vector3.one;
         Animator objInkOpenEffectAnimator = objInkOpenEffect.GetComponent<Animator>();

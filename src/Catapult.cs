@@ -102,7 +102,7 @@ public class Catapult : MonoBehaviour {
 				objPointers = new LinePointer[GlobalData.nPointerCount];
 				for (int i = 0; i < GlobalData.nPointerCount; ++i)
 				{
-						objPointers[i] = Instantiate(objPoint, vCatapultBubblePosition, transform.rotation) as LinePointer;
+						objPointers[i] = Instantiate(objPoint, vCatapultBubblePosition, transform.rotation);
 						objPointers[i].transform.SetParent(objLine.transform);
 						objPointers[i].transform.localScale = Vector3.one;
 						objPointers[i].Init();
