@@ -107,8 +107,7 @@ public class Bubble : MonoBehaviour
 			Vector2 vNextPosition_ = (Vector2)(transform.position + (vPathDir_ * GlobalData.nMoveSpeed * 0.01f * Time.deltaTime * 60f));
 			
 			Ray2D rayCircleCast_				= new Ray2D(transform.position, vPathDir_);
-			Vector3 vShootDir_					= vPathDir_;
-			vLastShootDir						= vShootDir_;
+			vLastShootDir						= vPathDir_;
 			RaycastHit2D[] arCircleCastHits_	= Physics2D.CircleCastAll(rayCircleCast_.origin, GlobalData.fCollWorldSizeRadius, rayCircleCast_.direction, Vector2.Distance(rayCircleCast_.origin, vNextPosition_));
 			foreach (RaycastHit2D collisionTarget_ in arCircleCastHits_)
 			{	

@@ -735,10 +735,7 @@ public class Catapult : MonoBehaviour {
 		{
 				if (null == objCatapultBubble)
 				{
-						BubbleColor color = _Color;
-
-
-						GameObject ob = Instantiate(Resources.Load("Prefabs/Bubble/BubbleClearShootBubble" + ((int)color).ToString("000"), typeof(GameObject)), Instance.transform.position, Quaternion.Euler(Vector3.zero)) as GameObject;
+						GameObject ob = Instantiate(Resources.Load("Prefabs/Bubble/BubbleClearShootBubble" + ((int)_Color).ToString("000"), typeof(GameObject)), Instance.transform.position, Quaternion.Euler(Vector3.zero)) as GameObject;
 						Bubble bub = ob.GetComponent<Bubble>();
 						bub.transform.SetParent(objCatapultPosition.transform);
 						bub.transform.localScale = Vector3.one;
