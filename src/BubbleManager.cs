@@ -28,7 +28,7 @@ public class BubbleManager : MonoBehaviour
     public static int nMaxCol = 0;
     public static System.Collections.ArrayList arrlistColor = new System.Collections.ArrayList();
 
-    public static float[] fBubbleColorRandomValue = new float[5];
+    public static float[] fBubbleColorRandomValue = new float[(int)BubbleColor.ColorMax];
     private float fBubbleColorDefault = 20;
     public static int nSameBubbleCount = 0;
     public static int nClearShootCount = 0;
@@ -597,7 +597,7 @@ public class BubbleManager : MonoBehaviour
             }
         }
 
-        float fMinusValue = GlobalData.fBubbleColorMinusPointX + GlobalData.fBubbleColorMinusPointY * (5 - arrlistColor.Count);
+        float fMinusValue = GlobalData.fBubbleColorMinusPointX + GlobalData.fBubbleColorMinusPointY * ((int)BubbleColor.ColorMax - arrlistColor.Count);
 
         for (int nIndex = 0; nIndex < fBubbleColorRandomValue.Length; nIndex++)
         {

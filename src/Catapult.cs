@@ -131,7 +131,7 @@ public class Catapult : MonoBehaviour {
 				Sprite sprPointer = sprLinePointer[5];
 				LinePointer.LineColor lineColor = LinePointer.LineColor.White;
 				int nColor = (int)objCatapultBubble.GetColor();
-				if ((nColor > -1) && (nColor < 5))
+				if ((nColor > -1) && (nColor < (int)BubbleColor.ColorMax))
 				{
 						if(PlayerManager.Instance.GetItemSuperGuide())
 						{
@@ -407,7 +407,7 @@ public class Catapult : MonoBehaviour {
 				}
 				else if (_Color == BubbleColor.ColorAllRandom)
 				{
-						color = (BubbleColor)UnityEngine.Random.Range(0, 5);
+						color = (BubbleColor)UnityEngine.Random.Range(0, (int)BubbleColor.ColorMax);
 				}
 				else
 				{
