@@ -28,7 +28,7 @@ public class BubbleManager : MonoBehaviour
     public static int nMaxCol = 0;
     public static System.Collections.ArrayList arrlistColor = new System.Collections.ArrayList();
 
-    public static float[] fBubbleColorRandomValue = new float[5];
+    public static float[] fBubbleColorRandomValue = new float[(int)BubbleColor.ColorMax];
     private float fBubbleColorDefault = 20;
     public static int nSameBubbleCount = 0;
     public static int nClearShootCount = 0;
@@ -597,7 +597,7 @@ public class BubbleManager : MonoBehaviour
             }
         }
 
-        float fMinusValue = GlobalData.fBubbleColorMinusPointX + GlobalData.fBubbleColorMinusPointY * (5 - arrlistColor.Count);
+        float fMinusValue = GlobalData.fBubbleColorMinusPointX + GlobalData.fBubbleColorMinusPointY * ((int)BubbleColor.ColorMax - arrlistColor.Count);
 
         for (int nIndex = 0; nIndex < fBubbleColorRandomValue.Length; nIndex++)
         {
@@ -1391,8 +1391,8 @@ public class BubbleManager : MonoBehaviour
 
     static void PushBubble(Vector3 _BoxPosition, int _nRow, int _nCol, int _nSpace)
     {
-        Box boxBox = listBoxGrid[_nRow * nMaxCol + _nCol];
-        Bubble obj = boxBox.GetBubbleLink();
+        Box box = listBoxGrid[_nRow * nMaxCol + _nCol];
+        Bubble obj = box.GetBubbleLink();
 
         float fPushForce = 16f;
         float fInterval = 300;
@@ -1406,7 +1406,7 @@ public class BubbleManager : MonoBehaviour
         if (obj != null && obj.GetPopFlag() == false)
         {
             Vector3 direction = (_BoxPosition - obj.GetComponent<RectTransform>().localPosition).normalized;
-            obj.PushBubbleStartRoutine(boxBox.GetComponent<RectTransform>(), direction, fPushForce, fInterval);
+            obj.PushBubbleStartRoutine(box.GetComponent<RectTransform>(), direction, fPushForce, fInterval);
         }
     }
 
