@@ -877,9 +877,8 @@ public class BubbleManager : MonoBehaviour
         {
             BubbleType _Type = listBoxGrid[_nRow * nMaxCol + _nCol].GetBubbleLink().GetBubbleType();
 
-            if (_Type != BubbleType.Anchor
-                && ((int)_Type < (int)BubbleType.Anchor
-                || (int)_Type > (int)BubbleType.AnchorPurple))
+            if ((int)_Type < (int)BubbleType.Anchor
+                || (int)_Type > (int)BubbleType.AnchorPurple)
             {
                 CheckAnchors(_nRow, _nCol);
             }
